@@ -1,0 +1,7 @@
+namespace TALMEVIO.AppBlocks.Logging.Shipping
+{
+    public enum ShipmentStatus
+    {
+        Unsent, Sent
+    }
+}

@@ -1,0 +1,10 @@
+using SurveillanceService.Contract.Surveillance.SurveillanceDetails;
+
+namespace SurveillanceService.Contract.Surveillance;
+
+/// <summary>
+/// Carries no data; the type alone signals the message.
+/// </summary>
+public class InformationMessageRequest : SurveillanceRequestDetails
+{
+}

@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+using SurveillanceService.Contract.Surveillance.SurveillanceDetails;
+
+namespace SurveillanceService.Contract.Surveillance;
+
+/// <summary>
+/// Staff answer to a low total control.
+/// </summary>
+public class LowTotalControlResponse : SurveillanceResponseDetails
+{
+    /// <summary>
+    /// Absent value reads as false despite Required.
+    /// </summary>
+    [Required]
+    public bool Confirmed { get; set; }
+}

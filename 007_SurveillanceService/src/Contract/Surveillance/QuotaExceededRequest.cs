@@ -1,0 +1,7 @@
+using SurveillanceService.Contract.Surveillance.SurveillanceDetails;
+
+namespace SurveillanceService.Contract.Surveillance;
+
+public class QuotaExceededRequest : SurveillanceRequestDetails
+{
+}

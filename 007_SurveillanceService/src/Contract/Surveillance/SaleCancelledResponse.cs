@@ -1,0 +1,10 @@
+using SurveillanceService.Contract.Surveillance.SurveillanceDetails;
+
+namespace SurveillanceService.Contract.Surveillance;
+
+/// <summary>
+/// Acknowledgement only; carries no data.
+/// </summary>
+public class SaleCancelledResponse : SurveillanceResponseDetails
+{
+}

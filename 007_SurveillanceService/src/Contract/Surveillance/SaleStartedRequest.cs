@@ -1,0 +1,10 @@
+using SurveillanceService.Contract.Surveillance.SurveillanceDetails;
+
+namespace SurveillanceService.Contract.Surveillance;
+
+/// <summary>
+/// Carries no data; the type alone signals the event.
+/// </summary>
+public class SaleStartedRequest : SurveillanceRequestDetails
+{
+}

@@ -1,0 +1,10 @@
+namespace SelfServiceMonitor.Infrastructure
+{
+    /// <summary>
+    /// Platform hook that terminates the app.
+    /// </summary>
+    public interface ICloseApp
+    {
+        void CloseApp();
+    }
+}

@@ -1,0 +1,11 @@
+namespace SelfServiceMonitor.Infrastructure
+{
+    public enum LoginType
+    {
+        /// <summary>
+        /// Selects the sign-in path, by email or by cashier number.
+        /// </summary>
+        Email,
+        Cashier
+    }
+}

@@ -1,0 +1,11 @@
+namespace SelfServiceMonitor.Models.Enums;
+
+/// <summary>
+/// Identifies the app's pages.
+/// </summary>
+public enum PageModel
+{
+    Main,
+    AlarmLog,
+    LiveSalesView
+}

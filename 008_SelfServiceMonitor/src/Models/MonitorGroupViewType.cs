@@ -1,0 +1,11 @@
+namespace SelfServiceMonitor.Models
+{
+    /// <summary>
+    /// How monitored lanes are grouped.
+    /// </summary>
+    public enum MonitorGroupViewType
+    {
+        Priority,
+        Area,
+    }
+}

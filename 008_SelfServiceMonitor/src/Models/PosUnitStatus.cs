@@ -1,0 +1,16 @@
+namespace SelfServiceMonitor.Models
+{
+    /// <summary>
+    /// Lane state shown to staff.
+    /// </summary>
+    public enum PosUnitStatus
+    {
+        Active,
+        AwaitingControl,
+        ReceivingAssistance,
+        InformationOnly,
+        SaleFinished,
+        SaleCancelled,
+        SaleInactive
+    }
+}
