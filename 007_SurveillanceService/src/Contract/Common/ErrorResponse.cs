@@ -12,6 +12,12 @@ namespace SurveillanceService.Contract.Common
 
     public partial class ErrorResponse<T>
     {
+        public ErrorResponse(T errorData, string message)
+        {
+            ErrorData = errorData;
+            Message = message;
+        }
+
         [Required] public string Message { get; set; }
 
         [Required] public T ErrorData { get; }
