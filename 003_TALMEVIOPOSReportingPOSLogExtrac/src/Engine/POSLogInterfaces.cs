@@ -8,11 +8,21 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
 {
     public enum ArticlePriceType { Normal, Member, Customer, CustomerGroup, Happy, Sale, ProjectPrice, NetCostMarkupPrice }
 
+    /// <summary>
+    /// Article type of a price-check line; written into ArticleInfo.ArticleType as text.
+    /// </summary>
+    public enum ArticleType { Lookup }
+
     public enum BalanceTenderUnitsType { Total, Value }
 
-    public enum BalanceType { Workstation, Cashier, Store, Shift }
+    public enum BalanceType { Workstation, Cashier, Store, Shift, Device }
 
     public enum BonusRewardPercentEffect { Actual, Extra }
+
+    /// <summary>
+    /// Sign convention of discount records: ToRight is a return line, whose amounts and quantities are negated.
+    /// </summary>
+    public static class CalculationDirection { public const Direction ToRight = Direction.Return; }
 
     public enum CancelFlagReasonType { None, OnHold, Cancel, ReStarted, Expired, SocialControl, Unfinished, AuditCancelled, PriceLookup }
 
@@ -26,18 +36,18 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
 
     public enum DeliveryType { InStore, Warehouse, HomeDelivery }
 
-    public enum Direction { In, Out }
+    public enum Direction { In, Out, Return, Inbound }
 
     public enum DiscountEffect { Percent, Amount, AmountDirect }
 
     public enum DiscountGroupEffectType { CheapestConditionItemPercentDiscount, CheapestConditionItemAmountDiscount, CheapestConditionItemPriceChange, ConditionItemsPercentDiscount, ConditionItemsAmountDiscount, ConditionItemsTotal, EffectItems, SubtotalPercentDiscount, SubtotalAmountDiscount, SubtotalPriceChange, GenerateGiftCard, BonusPointsFactor, BonusPointsAmountExtra, NoEffect, BonusRewardPercent, BonusRewardAmount, BonusRewardPercentExtra, PercentDiscountOnOrdinaryPrice, PercentDiscountOnMostExpensiveOrdinaryPrice, ConditionItemsCostPricePercentageIncrease, AmountDiscountOnOrdinaryPrice }
 
-    public enum DiscountType { Line, Subtotal, Group, CustomerGroup, CustomerGroupSingleItem, ArticleBundle, Model, MemberPrice, CampaignPrice }
+    public enum DiscountType { Line, Subtotal, Group, CustomerGroup, CustomerGroupSingleItem, ArticleBundle, Model, MemberPrice, CampaignPrice, Regular }
 
     /// <summary>
     /// Unlike DiscountType, this tells whether and at which level a discount applies.
     /// </summary>
-    public enum Discounts { NoDiscount, Subtotal, TotalDiscount }
+    public enum Discounts { NoDiscount, Subtotal, TotalDiscount, Line, Group, MemberPrice, CampaignPrice }
 
     public enum ExpirationType { None, BestBefore, UseBy }
 
@@ -175,7 +185,12 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
     /// </summary>
     public enum PaymentStatus { Unknown }
 
-    public enum PriceSource { Database, Barcode, CashierFinal }
+    /// <summary>
+    /// Value of a Prices_Article Type attribute.
+    /// </summary>
+    public enum PriceType { UnitPrice }
+
+    public enum PriceSource { Database, Barcode, CashierFinal, UserOverriden }
 
     public enum ReasonCodesTypes { NoReasonCode, Return, Discount, PayedIn, PayedOut, LineDiscount, ActionCode }
 
@@ -191,6 +206,8 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
     public enum SecurityType { NA, CreditNote, GiftCard_PrePrint, GiftCard_Autogenerate, GiftCard_Recharge, GiftCard_Preload }
 
     public enum SubtotalDiscountBehavior { None, OverrideCustomerDiscountWithManual, BlockCustomerDiscount, CustomerDiscountExclusive }
+
+    public enum SubtotalDiscountTypes { CustomerDiscount }
 
     /// <summary>
     /// Enum values take their numbers from their position, so adding a member in the middle shifts

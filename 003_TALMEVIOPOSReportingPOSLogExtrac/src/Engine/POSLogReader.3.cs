@@ -321,10 +321,10 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
                         var reasonCodeType = ReasonCodesTypes.NoReasonCode;
                         int? reasonCode = null;
                         // A reason code already set on the article takes precedence over the
-                        // discount's own. Line discounts map to Change and all others to Discount.
+                        // discount's own. Line discounts map to LineDiscount and all others to Discount.
                         if (ai.ReasonCodeType == ReasonCodesTypes.NoReasonCode && ord.Elements(Ns + "Reason_Discount").Any())
                         {
-                            reasonCodeType = type == DiscountType.Line.ToString() ? ReasonCodesTypes.Change : ReasonCodesTypes.Discount;
+                            reasonCodeType = type == DiscountType.Line.ToString() ? ReasonCodesTypes.LineDiscount : ReasonCodesTypes.Discount;
                             if (ord.Element(Ns + "Reason_Discount").Element(Ns + "Id") != null)
                             {
                                 reasonCode = int.Parse(ord.Element(Ns + "Reason_Discount").Element(Ns + "Id").Value);

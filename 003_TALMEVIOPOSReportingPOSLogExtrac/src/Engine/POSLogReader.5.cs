@@ -559,7 +559,7 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
         private void ProcessCustomerOrder(CustomerOrderInfo coi, XElement customerOrder)
         {
             var offerOnly = GetBoolAttribute(customerOrder, "IsOfferOnly", false);
-            coi.Type = offerOnly ? OrderType.Offer : OrderType.Order;
+            coi.Type = offerOnly ? OrderType.Offer : OrderType.CustomerOrder;
 
             XAttribute xAttribute = customerOrder.Attribute("ChangeAction");
             if (xAttribute != null && !String.IsNullOrEmpty(xAttribute.Value))

@@ -12,17 +12,6 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
 {
     public partial class POSLogReader : IPOSLogReader
     {
-        private POSLogReaderOptions poslogReaderOptions;
-
-        private TransactionInfo tranInfo;
-        private List<ArticleInfo> listOrderArticles;
-        private List<PackageInfo> listPackages;
-        private List<PaymentAuthorizationInfo> paymentAuthorizationData;
-        private List<PaymentOnAccountInfo> listPaymentOnAccount;
-
-        private XElement POSLogXml { get; set; }
-        private XNamespace Ns { get; }
-
         /// <summary>
         /// Builds the list of redeemed coupons for the transaction. Returns an empty sequence when
         /// there is no RetailTransaction. The POSLogTransaction element must exist, because it is

@@ -4,10 +4,8 @@ using System.Linq;
 using System.Xml.Linq;
 using TALMEVIO.POSReporting.POSLogExtractorCore;
 using TALMEVIO.POSReporting.POSLogExtractorCore.Common;
-using TALMEVIO.POSReporting.POSLogExtractorCore.Engine.Configuration;
 using TALMEVIO.POSReporting.POSLogExtractorCore.Engine.helper;
 using TALMEVIO.POSReporting.POSLogExtractorCore.Engine.Helper;
-using TALMEVIO.POSReporting.POSLogExtractorCore.Validators;
 
 namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
 {
@@ -604,7 +602,7 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
                             tenderInfo.CouponValidationMode =
                                   coupon.Attribute("Validation") != null
                                       ? coupon.Attribute("Validation").Value.ToEnum<ValidationMode>()
-                                      : ValidationMode.NotValidated;
+                                      : ValidationMode.None;
 
                         }
 

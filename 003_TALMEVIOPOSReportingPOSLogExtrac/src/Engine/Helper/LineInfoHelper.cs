@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Extensions = TALMEVIO.POSReporting.POSLogExtractorCore.Common.Extensions;
 using TALMEVIO.POSReporting.POSLogExtractorCore.Common;
-using TALMEVIO.POSReporting.POSLogExtractorCore.Constants;
 using TALMEVIO.POSReporting.POSLogExtractorCore.Engine.Infos;
 
 namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine.Helper

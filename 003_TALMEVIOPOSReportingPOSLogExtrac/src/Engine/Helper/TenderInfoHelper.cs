@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using TALMEVIO.POSReporting.POSLogExtractorCore.Common;
-using TALMEVIO.POSReporting.POSLogExtractorCore.Constants;
 using TALMEVIO.POSReporting.POSLogExtractorCore.Engine.Infos;
 using Extensions = TALMEVIO.POSReporting.POSLogExtractorCore.Common.Extensions;
 

@@ -1,5 +1,4 @@
 using System;
-using TALMEVIO.POSReporting.POSLogExtractorCore.Interfaces;
 
 namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine.Infos
 {
