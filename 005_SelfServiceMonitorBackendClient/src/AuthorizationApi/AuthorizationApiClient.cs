@@ -44,7 +44,7 @@ public class AuthorizationApiClient : IAuthorizationApiClient
                     permissions.Add(new UserPermission
                     {
                         CashierOperation = permission,
-                        AccessLevel = p.StoreAccess.Level == ChainWeb.Shell.Contracts.Users.StoreAccessLevel.AllStores ? AccessLevel.All : AccessLevel.Regional,
+                        AccessLevel = p.StoreAccess.Level == ChainWeb.Shell.Contracts.Users.StoreAccessLevel.AllStores ? AccessLevel.AllStores : AccessLevel.SelectedStores,
                         StoreNumbers = p.StoreAccess.Stores.Select(s => s.StoreNo)
                     });
                 }
@@ -62,7 +62,7 @@ public class AuthorizationApiClient : IAuthorizationApiClient
                     permissions.Add(new UserPermission
                     {
                         CashierOperation = permission,
-                        AccessLevel = userProfile.UserPermissions.StoreAccess.Level == ChainWeb.Shell.Contracts.Users.StoreAccessLevel.AllStores ? AccessLevel.All : AccessLevel.Regional,
+                        AccessLevel = userProfile.UserPermissions.StoreAccess.Level == ChainWeb.Shell.Contracts.Users.StoreAccessLevel.AllStores ? AccessLevel.AllStores : AccessLevel.SelectedStores,
                         StoreNumbers = accessibleStores.Select(x => x.StoreNo)
                     });
                 }
