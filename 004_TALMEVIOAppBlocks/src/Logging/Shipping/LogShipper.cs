@@ -65,8 +65,8 @@ namespace TALMEVIO.AppBlocks.Logging.Shipping
 
             foreach (var v in shipmentsWhichAreValid)
             {
-                // Only pending shipments whose random postponement has passed are sent.
-                if (v.Status == ShipmentStatus.Pending &&
+                // Only unsent shipments whose random postponement has passed are sent.
+                if (v.Status == ShipmentStatus.Unsent &&
                     v.PostponeUntilUtc < DateTime.UtcNow)
                 {
                     // Checking the server first keeps a shipment that is already there from being
