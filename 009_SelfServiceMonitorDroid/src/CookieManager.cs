@@ -5,7 +5,7 @@ using Xamarin.Forms;
 [assembly: Dependency(typeof(SelfServiceMonitor.Droid.CookieManager))]
 namespace SelfServiceMonitor.Droid
 {
-    public class CookieManager : Infrastructure.ICookieManager
+    public class CookieManager : ICookieManager
     {
         public void ClearCookies()
         {

@@ -5,6 +5,6 @@ namespace SelfServiceMonitor.Infrastructure
     /// </summary>
     public interface ICloseApp
     {
-        void CloseApp();
+        void CloseApp(bool immediately = true);
     }
 }

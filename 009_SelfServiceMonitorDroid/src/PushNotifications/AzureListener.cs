@@ -50,7 +50,7 @@ namespace SelfServiceMonitor.Droid.PushNotifications
             {
                 var request =
                     JsonSerializer.Deserialize<SurveillanceRequest>(message.Data["SurveillanceRequest"],
-                        null);
+                        (JsonSerializerOptions)null);
                 // Returns null when the payload deserializes to null, so callers must handle a
                 // missing notification.
                 if (request == null)
