@@ -5,6 +5,7 @@ namespace SelfServiceMonitorBackend.Contracts.AuthorizationApi
     /// </summary>
     public enum CashierOperation
     {
-        SelfServiceMonitor_SwitchEnvironment
+        SelfServiceMonitor_SwitchEnvironment,
+        PointOfSale
     }
 }
