@@ -60,10 +60,11 @@ namespace Backend
                         (target, message) = (SurveillanceRequest.SignalRTarget, Request(lane, cartId, type, Details(lane, type, cartId)));
                         break;
                     case "status":
-                        if (!File.Exists(words[3]))
-                            throw new ArgumentException($"no file {words[3]}");
+                        // dotnet run starts the program in its project folder; a relative path is also tried from the caller's shell folder.
+                        var file = new[] { words[3], Path.Combine(Environment.GetEnvironmentVariable("PWD") ?? "", words[3]) }.FirstOrDefault(File.Exists)
+                            ?? throw new ArgumentException($"no file {words[3]}");
                         var status = SurveillancePosStatus.BuildPosStatus(Header(lane), PosUnit(lane), cartId, SaleInformation(lane), Receipt(lane, cartId));
-                        status.PosLog = Gzip(File.ReadAllBytes(words[3]));
+                        status.PosLog = Gzip(File.ReadAllBytes(file));
                         status.IsSealingRequired = lane.Cart.IsSealingRequired;
                         status.BoardingPassAndFlightInfo = Flight(lane.Cart.Flight);
                         (target, message) = (SurveillancePosStatus.SignalRTarget, status);

@@ -65,7 +65,11 @@ namespace Backend
 
         public async Task<bool> AddToGroup(string hub, string group, string connectionId)
         {
-            if (!Connections.TryGetValue(connectionId, out var connectionHub) || connectionHub != HubKey(hub))
+            // The client may ask right after its handshake, a moment before the hub has registered the connection.
+            string connectionHub;
+            for (var wait = 0; !Connections.TryGetValue(connectionId, out connectionHub) && wait < 20; wait++)
+                await Task.Delay(50);
+            if (connectionHub != HubKey(hub))
                 return false;
             await _hub.Groups.AddToGroupAsync(connectionId, GroupKey(hub, group));
             return true;
