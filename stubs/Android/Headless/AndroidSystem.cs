@@ -65,6 +65,7 @@ namespace HeadlessAndroid
             CrashException = null;
             Browser = null;
             HttpActivity.Start();
+            Xamarin.Forms.Forms.Reset();
             var loop = UiLoop.Prepare();
             Application = new Android.App.Application();
             Broadcasts = new BroadcastBus();

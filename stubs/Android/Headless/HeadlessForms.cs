@@ -24,6 +24,8 @@ namespace HeadlessAndroid
     {
         static readonly object Subscriber = new object();
         static readonly ConditionalWeakTable<WebView, WebViewRenderer> Renderers = new ConditionalWeakTable<WebView, WebViewRenderer>();
+        static readonly PropertyInfo IsPlatformEnabled =
+            typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
         static List<Page> _appeared = new List<Page>();
         static bool _landscape;
 
@@ -82,7 +84,7 @@ namespace HeadlessAndroid
         {
             AndroidSystem.Tablet = tablet;
             _landscape = landscape;
-            if (Device.PlatformServices is PlatformServices)
+            if (Forms.IsInitialized)
             {
                 Device.SetIdiom(tablet ? TargetIdiom.Tablet : TargetIdiom.Phone);
                 ApplyScreen();
@@ -151,6 +153,9 @@ namespace HeadlessAndroid
             var bounds = new Rectangle(Point.Zero, ScreenSize);
             foreach (var page in visible)
             {
+                // What a renderer does: the page is on the platform, so its queued alerts and the like go out.
+                if (!(bool)IsPlatformEnabled.GetValue(page))
+                    IsPlatformEnabled.SetValue(page, true);
                 if (page.Bounds != bounds && (page.Parent is Application || page.Parent == null || page is Rg.Plugins.Popup.Pages.PopupPage || page.Parent is Page))
                     page.Layout(bounds);
                 page.SendAppearing();

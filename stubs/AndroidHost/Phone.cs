@@ -1,0 +1,278 @@
+// The phone host: an Android phone running the app. It boots the Android stand-in on the calling thread (which
+// becomes the phone's main thread), launches the app's main activity as the launcher does, and carries out a
+// person's commands, answering each with the screen as text.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using IElement = AngleSharp.Dom.IElement;
+using AngleSharp.Html.Dom;
+using HeadlessAndroid;
+using Xamarin.Forms;
+
+namespace AndroidHost
+{
+    public sealed class Phone : IDisposable
+    {
+        public const string MainActivityName = "SelfServiceMonitor.Droid.MainActivity, SelfServiceMonitor.Droid";
+
+        readonly Type _activityType;
+        readonly string _dataDirectory;
+        readonly SynchronizationContext _previousContext = SynchronizationContext.Current;
+        readonly ScreenReader _screen = new ScreenReader();
+        UiLoop _loop;
+
+        /// <param name="activityType">The launcher activity (default: the app's MainActivity).</param>
+        /// <param name="dataDirectory">The app's data folder (default: a folder under the temp folder).</param>
+        public Phone(Type activityType = null, string dataDirectory = null, bool tablet = false)
+        {
+            _activityType = activityType ?? FindMainActivity();
+            _dataDirectory = dataDirectory ?? Path.Combine(Path.GetTempPath(), "android-phone", _activityType.Assembly.GetName().Name);
+            AndroidSystem.Tablet = tablet;
+        }
+
+        /// <summary>How long the app must be quiet (no main-thread work, no HTTP request) to count as idle.</summary>
+        public TimeSpan Quiet { get; set; } = TimeSpan.FromMilliseconds(300);
+
+        /// <summary>The longest the phone waits for the app after a command.</summary>
+        public TimeSpan MaxWait { get; set; } = TimeSpan.FromSeconds(15);
+
+        /// <summary>True after quit, or once the app has died.</summary>
+        public bool Finished { get; private set; }
+
+        public static Type FindMainActivity() =>
+            Type.GetType(MainActivityName) ?? throw new InvalidOperationException("The app (assembly SelfServiceMonitor.Droid) is not next to the host.");
+
+        /// <summary>Boots the phone and launches the app; returns the first screen.</summary>
+        public string Start()
+        {
+            _loop = AndroidSystem.Boot(_dataDirectory, PackageNameOf(_activityType.Assembly));
+            HeadlessForms.SetScreen(AndroidSystem.Tablet, landscape: false);
+            AndroidSystem.Launch(_activityType);
+            Settle();
+            return Screen();
+        }
+
+        /// <summary>The package name from the app's manifest (its Properties/AndroidManifest.xml), else its assembly name.</summary>
+        static string PackageNameOf(Assembly app)
+        {
+            foreach (var dir in new[] { AppContext.BaseDirectory, Path.GetDirectoryName(app.Location) ?? "" })
+            {
+                var manifest = Path.Combine(dir, "AndroidManifest.xml");
+                if (File.Exists(manifest))
+                {
+                    var package = System.Xml.Linq.XDocument.Load(manifest).Root?.Attribute("package")?.Value;
+                    if (!string.IsNullOrEmpty(package))
+                        return package;
+                }
+            }
+            return app.GetName().Name.ToLowerInvariant();
+        }
+
+        void Settle() => _loop.PumpUntilIdle(Quiet, MaxWait);
+
+        /// <summary>Carries out one command line and returns the screen afterwards (with a line "! ..." when the command could not be done).</summary>
+        public string Execute(string line)
+        {
+            line = line?.Trim() ?? "";
+            var space = line.IndexOf(' ');
+            var command = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();
+            var rest = space < 0 ? "" : line.Substring(space + 1).Trim();
+            string error = null;
+            if (AndroidSystem.AppKilled && command != "quit")
+                return Screen();
+            if (!AndroidSystem.InForeground && AndroidSystem.Browser == null && command is not ("push" or "open-push" or "wait" or "quit" or ""))
+                AndroidSystem.BringToForeground();
+            try
+            {
+                switch (command)
+                {
+                    case "":
+                    case "screen":
+                        break;
+                    case "tap": error = Tap(rest); break;
+                    case "type": error = TypeText(rest); break;
+                    case "scan": error = AndroidSystem.DataWedge.Scan(rest); break;
+                    case "push": error = AndroidSystem.DeliverPush(rest); break;
+                    case "open-push": error = AndroidSystem.OpenNotification(rest); break;
+                    case "back": AndroidSystem.PressBack(); break;
+                    case "screen-off": AndroidSystem.ScreenOff(); break;
+                    case "rotate": HeadlessForms.SetScreen(AndroidSystem.Tablet, !HeadlessForms.Landscape); break;
+                    case "tablet": HeadlessForms.SetScreen(true, HeadlessForms.Landscape); break;
+                    case "phone": HeadlessForms.SetScreen(false, HeadlessForms.Landscape); break;
+                    case "wait":
+                        _loop.PumpFor(TimeSpan.FromSeconds(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)));
+                        break;
+                    case "quit":
+                        AndroidSystem.Shutdown();
+                        _loop.RunPending();
+                        Finished = true;
+                        return "(phone off)";
+                    default:
+                        error = $"unknown command '{command}' (screen, tap, type, scan, push, open-push, back, screen-off, rotate, tablet, phone, wait, quit)";
+                        break;
+                }
+            }
+            catch (Exception e) when (e is FormatException or System.Text.Json.JsonException or ArgumentException)
+            {
+                error = e.Message;
+            }
+            Settle();
+            var screen = Screen();
+            return error == null ? screen : "! " + error + "\n" + screen;
+        }
+
+        /// <summary>What the phone shows now, with toasts, system lines and the status bar's notifications.</summary>
+        public string Screen()
+        {
+            var lines = new List<string>();
+            if (AndroidSystem.AppKilled)
+            {
+                Finished = true;
+                lines.Add(AndroidSystem.CrashException != null
+                    ? "(the app crashed: " + AndroidSystem.CrashException.GetType().Name + ": " + AndroidSystem.CrashException.Message + ")"
+                    : "(the app is not running)");
+            }
+            else if (!AndroidSystem.InForeground && AndroidSystem.Browser == null)
+                lines.Add("(the app is in the background; the next command brings it back)");
+            else
+            {
+                _screen.Read();
+                lines.Add(_screen.Render());
+            }
+            lines.AddRange(AndroidSystem.TakeMessages());
+            lines.AddRange(AndroidSystem.Notifications.Lines.Select(n => "[notification] " + n));
+            return string.Join("\n", lines);
+        }
+
+        string Tap(string target)
+        {
+            _screen.Read();
+            var node = _screen.Find(target, input: false);
+            if (node == null)
+                return $"nothing to tap: {target}";
+            if (node.Dialog != null)
+            {
+                if (node.Actionable) node.Dialog.Press(node.Match);
+                return node.Actionable ? null : $"not a button: {target}";
+            }
+            switch (node.Element)
+            {
+                case IElement html:
+                    AndroidSystem.Browser.Engine.Click(html);
+                    return null;
+                case Button b:
+                    if (!b.IsEnabled) return $"{target} is disabled";
+                    b.SendClicked();
+                    return null;
+                case ImageButton ib:
+                    if (!ib.IsEnabled) return $"{target} is disabled";
+                    ib.SendClicked();
+                    return null;
+                case ToolbarItem ti:
+                    ((IMenuItemController)ti).Activate();
+                    return null;
+                case Switch sw:
+                    if (sw.IsEnabled) sw.IsToggled = !sw.IsToggled;
+                    return null;
+                case CheckBox cb:
+                    if (cb.IsEnabled) cb.IsChecked = !cb.IsChecked;
+                    return null;
+            }
+            // Anything else: the nearest tap gesture from the element up to its list item or page, else the list item itself.
+            for (var e = node.Element as Element; e != null && !(e is Page); e = e.Parent)
+            {
+                if (e is View v && v.GestureRecognizers.OfType<TapGestureRecognizer>().ToList() is { Count: > 0 } taps)
+                {
+                    if (!v.IsEnabled) return $"{target} is disabled";
+                    foreach (var tap in taps)
+                        tap.SendTapped(v);
+                    return null;
+                }
+                if (node.Item != null && e == node.Item.Root)
+                    break;
+            }
+            if (node.Item != null)
+                return Select(node.Item);
+            return $"nothing happens when tapping {target}";
+        }
+
+        static string Select(ListItem item)
+        {
+            switch (item.List)
+            {
+                case SelectableItemsView s:
+                    if (s.SelectionMode == SelectionMode.None) return "the list does not take a selection";
+                    if (s.SelectionMode == SelectionMode.Single) s.SelectedItem = item.Data;
+                    else if (s.SelectedItems.Contains(item.Data)) s.SelectedItems.Remove(item.Data);
+                    else s.SelectedItems.Add(item.Data);
+                    return null;
+                case ListView l:
+                    l.NotifyRowTapped(item.Index, item.Cell);
+                    return null;
+                default:
+                    return "the list does not take a selection";
+            }
+        }
+
+        /// <summary>type &lt;field&gt; &lt;text&gt;: the field by placeholder, label or AutomationId (quote it when it has spaces); a text ending in \n also presses the keyboard's return key.</summary>
+        string TypeText(string rest)
+        {
+            _screen.Read();
+            string target, text;
+            ScreenNode node = null;
+            if (rest.StartsWith("\""))
+            {
+                var close = rest.IndexOf('"', 1);
+                if (close < 0) return "missing closing quote";
+                target = rest.Substring(1, close - 1);
+                text = rest.Substring(close + 1).TrimStart();
+                node = _screen.Find(target, input: true);
+            }
+            else
+            {
+                var words = rest.Split(' ');
+                target = words[0];
+                text = "";
+                for (var n = words.Length - 1; n >= 1 && node == null; n--)
+                {
+                    target = string.Join(" ", words.Take(n));
+                    text = string.Join(" ", words.Skip(n));
+                    node = _screen.Find(target, input: true);
+                }
+            }
+            if (node == null)
+                return $"no field to type into: {target}";
+            var enter = text.EndsWith("\\n");
+            if (enter)
+                text = text.Substring(0, text.Length - 2);
+            switch (node.Element ?? (object)node.Dialog)
+            {
+                case ScreenDialog d: d.Input = text; break;
+                case IElement html: AndroidSystem.Browser.Engine.Type(html, text); break;
+                case Entry entry:
+                    if (!entry.IsEnabled || entry.IsReadOnly) return $"{target} does not take input";
+                    entry.Text = entry.MaxLength >= 0 && text.Length > entry.MaxLength ? text.Substring(0, entry.MaxLength) : text;
+                    if (enter) entry.SendCompleted();
+                    break;
+                case Editor editor: editor.Text = text; if (enter) editor.SendCompleted(); break;
+                case SearchBar search: search.Text = text; if (enter) search.OnSearchButtonPressed(); break;
+            }
+            return null;
+        }
+
+        public void Dispose()
+        {
+            if (_loop != null && !Finished && !AndroidSystem.AppKilled)
+            {
+                AndroidSystem.Shutdown();
+                _loop.RunPending();
+            }
+            Finished = true;
+            SynchronizationContext.SetSynchronizationContext(_previousContext);
+        }
+    }
+}
