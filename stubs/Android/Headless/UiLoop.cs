@@ -116,6 +116,7 @@ namespace HeadlessAndroid
         public void PumpFor(TimeSpan time)
         {
             var end = _clock.ElapsedMilliseconds + (long)time.TotalMilliseconds;
+            Run(() => AfterWork?.Invoke());
             while (_clock.ElapsedMilliseconds < end && !AndroidSystem.AppKilled)
             {
                 RunPending();
@@ -132,6 +133,8 @@ namespace HeadlessAndroid
         {
             var start = _clock.ElapsedMilliseconds;
             var lastBusy = start;
+            // What ran on this thread before the pump (the host's own actions) counts as work done.
+            Run(() => AfterWork?.Invoke());
             while (!AndroidSystem.AppKilled)
             {
                 if (RunPending() || HttpActivity.InFlight > 0)

@@ -66,9 +66,10 @@ namespace HeadlessAndroid
             Loading = true;
             try
             {
+                // The url as the server wrote it (System.Uri would rewrite an app's redirect uri).
+                var url = request.RequestUri.OriginalString;
                 for (var hops = 0; hops < 20; hops++)
                 {
-                    var url = request.RequestUri.ToString();
                     if (askFirst && _client.ShouldOverrideUrlLoading(url, hops > 0))
                         return;
                     askFirst = true;
@@ -96,6 +97,7 @@ namespace HeadlessAndroid
                     if ((int)response.StatusCode is >= 300 and < 400 && location != null)
                     {
                         var next = location.IsAbsoluteUri ? location : new Uri(request.RequestUri, location);
+                        url = location.IsAbsoluteUri ? location.OriginalString : next.ToString();
                         var keepMethod = response.StatusCode is HttpStatusCode.TemporaryRedirect or HttpStatusCode.PermanentRedirect;
                         request = keepMethod ? await Copy(request, next) : new HttpRequestMessage(HttpMethod.Get, next);
                         continue;
