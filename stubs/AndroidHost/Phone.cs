@@ -51,7 +51,7 @@ namespace AndroidHost
         {
             _loop = AndroidSystem.Boot(_dataDirectory, PackageNameOf(_activityType.Assembly));
             HeadlessForms.SetScreen(AndroidSystem.Tablet, landscape: false);
-            AndroidSystem.Launch(_activityType);
+            _loop.RunNow(() => AndroidSystem.Launch(_activityType));
             Settle();
             return Screen();
         }
@@ -84,7 +84,30 @@ namespace AndroidHost
             string error = null;
             if (AndroidSystem.AppKilled && command != "quit")
                 return Screen();
-            if (!AndroidSystem.InForeground && AndroidSystem.Browser == null && command is not ("push" or "open-push" or "wait" or "quit" or ""))
+            if (command == "quit")
+            {
+                _loop.RunNow(AndroidSystem.Shutdown);
+                Finished = true;
+                return "(phone off)";
+            }
+            if (command == "wait")
+            {
+                if (!double.TryParse(rest, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var seconds))
+                    return "! wait needs seconds\n" + Screen();
+                _loop.PumpFor(TimeSpan.FromSeconds(seconds));
+                return Screen();
+            }
+            // Input events run on the main thread: an exception in the app's handler goes where Android sends it.
+            _loop.RunNow(() => error = Run(command, rest));
+            Settle();
+            var screen = Screen();
+            return error == null ? screen : "! " + error + "\n" + screen;
+        }
+
+        string Run(string command, string rest)
+        {
+            string error = null;
+            if (!AndroidSystem.InForeground && AndroidSystem.Browser == null && command is not ("push" or "open-push" or ""))
                 AndroidSystem.BringToForeground();
             try
             {
@@ -103,26 +126,16 @@ namespace AndroidHost
                     case "rotate": HeadlessForms.SetScreen(AndroidSystem.Tablet, !HeadlessForms.Landscape); break;
                     case "tablet": HeadlessForms.SetScreen(true, HeadlessForms.Landscape); break;
                     case "phone": HeadlessForms.SetScreen(false, HeadlessForms.Landscape); break;
-                    case "wait":
-                        _loop.PumpFor(TimeSpan.FromSeconds(double.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)));
-                        break;
-                    case "quit":
-                        AndroidSystem.Shutdown();
-                        _loop.RunPending();
-                        Finished = true;
-                        return "(phone off)";
                     default:
                         error = $"unknown command '{command}' (screen, tap, type, scan, push, open-push, back, screen-off, rotate, tablet, phone, wait, quit)";
                         break;
                 }
             }
-            catch (Exception e) when (e is FormatException or System.Text.Json.JsonException or ArgumentException)
+            catch (System.Text.Json.JsonException e)
             {
-                error = e.Message;
+                error = "push needs a JSON object: " + e.Message;
             }
-            Settle();
-            var screen = Screen();
-            return error == null ? screen : "! " + error + "\n" + screen;
+            return error;
         }
 
         /// <summary>What the phone shows now, with toasts, system lines and the status bar's notifications.</summary>
@@ -267,10 +280,7 @@ namespace AndroidHost
         public void Dispose()
         {
             if (_loop != null && !Finished && !AndroidSystem.AppKilled)
-            {
-                AndroidSystem.Shutdown();
-                _loop.RunPending();
-            }
+                _loop.RunNow(AndroidSystem.Shutdown);
             Finished = true;
             SynchronizationContext.SetSynchronizationContext(_previousContext);
         }

@@ -98,6 +98,13 @@ namespace HeadlessAndroid
             return ran;
         }
 
+        /// <summary>Runs work on the loop's thread now, under the same crash rules as posted work (for the host's input events).</summary>
+        public void RunNow(Action work)
+        {
+            Run(work);
+            Run(() => AfterWork?.Invoke());
+        }
+
         static void Run(Action work)
         {
             try
