@@ -47,6 +47,8 @@ namespace HeadlessAndroid
 
         internal static void Install(IReadOnlyList<string> flags)
         {
+            // Loaded now so that DependencyService finds its resource loader (merged XAML resource dictionaries).
+            _ = typeof(Xamarin.Forms.Xaml.Extensions).Assembly;
             Device.PlatformServices = new PlatformServices();
             Device.Info = new ScreenInfo();
             Device.SetIdiom(AndroidSystem.Tablet ? TargetIdiom.Tablet : TargetIdiom.Phone);
