@@ -308,7 +308,23 @@ namespace HeadlessAndroid
 
             public Ticker CreateTicker() => new InstantTicker();
 
-            public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+            static bool _loaded;
+
+            /// <summary>The app's assemblies, as installed with it: the launcher's assembly and what it references, loaded.</summary>
+            public Assembly[] GetAssemblies()
+            {
+                if (!_loaded && AndroidSystem.Launched != null)
+                {
+                    _loaded = true;
+                    var seen = new HashSet<string>();
+                    var todo = new Stack<Assembly>(new[] { AndroidSystem.Launched });
+                    while (todo.Count > 0)
+                        foreach (var name in todo.Pop().GetReferencedAssemblies())
+                            if (seen.Add(name.Name) && !name.Name.StartsWith("System") && !name.Name.StartsWith("Microsoft"))
+                                try { todo.Push(Assembly.Load(name)); } catch (IOException) { }
+                }
+                return AppDomain.CurrentDomain.GetAssemblies();
+            }
 
             public string GetHash(string input) => GetMD5Hash(input);
 
