@@ -164,6 +164,14 @@ namespace AndroidHost
         string Tap(string target)
         {
             _screen.Read();
+            if (_screen.Cover != null)
+            {
+                // A tap lands on the popup's background.
+                if (!_screen.Cover.CloseWhenBackgroundIsClicked)
+                    return "an invisible popup covers the screen";
+                Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
+                return null;
+            }
             var node = _screen.Find(target, input: false);
             if (node == null)
                 return $"nothing to tap: {target}";
@@ -257,6 +265,8 @@ namespace AndroidHost
                     node = _screen.Find(target, input: true);
                 }
             }
+            if (_screen.Cover != null)
+                return "an invisible popup covers the screen";
             if (node == null)
                 return $"no field to type into: {target}";
             var enter = text.EndsWith("\\n");

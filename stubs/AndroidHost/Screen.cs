@@ -51,10 +51,14 @@ namespace AndroidHost
         /// <summary>The top layer's page (null for a dialog or the browser).</summary>
         public Page Page { get; private set; }
 
+        /// <summary>A popup that covers the screen without showing anything (it takes the taps).</summary>
+        public Rg.Plugins.Popup.Pages.PopupPage Cover { get; private set; }
+
         public void Read()
         {
             Nodes.Clear();
             Page = null;
+            Cover = null;
             var dialog = AndroidSystem.Dialogs?.Top;
             if (dialog != null)
             {
@@ -69,7 +73,10 @@ namespace AndroidHost
             var popup = HeadlessForms.Popups.LastOrDefault();
             Page top = popup;
             if (popup != null && popup.Opacity <= 0)
+            {
+                Cover = popup as Rg.Plugins.Popup.Pages.PopupPage;
                 top = null;
+            }
             top ??= HeadlessForms.Chain(HeadlessForms.RootPage).LastOrDefault(p => !(p is FlyoutPage) && !(p is IPageContainer<Page>));
             var flyout = HeadlessForms.Chain(HeadlessForms.RootPage).OfType<FlyoutPage>().FirstOrDefault(f => f.IsPresented);
             if (popup == null && flyout != null)
