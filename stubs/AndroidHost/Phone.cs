@@ -172,7 +172,7 @@ namespace AndroidHost
                 Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopAsync();
                 return null;
             }
-            var node = _screen.Find(target, input: false);
+            var node = _screen.Find(target, input: false) ?? _screen.FindInItem(target, input: false);
             if (node == null)
                 return $"nothing to tap: {target}";
             if (node.Dialog != null)
@@ -251,7 +251,7 @@ namespace AndroidHost
                 if (close < 0) return "missing closing quote";
                 target = rest.Substring(1, close - 1);
                 text = rest.Substring(close + 1).TrimStart();
-                node = _screen.Find(target, input: true);
+                node = _screen.Find(target, input: true) ?? _screen.FindInItem(target, input: true);
             }
             else
             {
@@ -262,7 +262,7 @@ namespace AndroidHost
                 {
                     target = string.Join(" ", words.Take(n));
                     text = string.Join(" ", words.Skip(n));
-                    node = _screen.Find(target, input: true);
+                    node = _screen.Find(target, input: true) ?? _screen.FindInItem(target, input: true);
                 }
             }
             if (_screen.Cover != null)

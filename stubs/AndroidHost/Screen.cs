@@ -343,9 +343,22 @@ namespace AndroidHost
         /// What a tap or typing means by target: the AutomationId, else the exact text (actionable elements first),
         /// else the first text containing it.
         /// </summary>
-        public ScreenNode Find(string target, bool input)
+        public ScreenNode Find(string target, bool input) => Find(target, input, Nodes);
+
+        /// <summary>"X in Y": X inside the list item whose line contains Y (for a button repeated on every row).</summary>
+        public ScreenNode FindInItem(string target, bool input)
         {
-            var candidates = Nodes.Where(n => !input || n.Input).ToList();
+            var at = target.LastIndexOf(" in ", StringComparison.OrdinalIgnoreCase);
+            if (at <= 0)
+                return null;
+            var row = target.Substring(at + 4);
+            var line = Nodes.FirstOrDefault(n => n.Printed && n.Item != null && n.Match?.IndexOf(row, StringComparison.OrdinalIgnoreCase) >= 0);
+            return line == null ? null : Find(target.Substring(0, at), input, Nodes.Where(n => n.Item == line.Item && n != line).ToList());
+        }
+
+        ScreenNode Find(string target, bool input, List<ScreenNode> nodes)
+        {
+            var candidates = nodes.Where(n => !input || n.Input).ToList();
             bool Eq(string a) => a != null && string.Equals(a.Trim(), target.Trim(), StringComparison.OrdinalIgnoreCase);
             return candidates.FirstOrDefault(n => Eq(n.AutomationId))
                 ?? candidates.Where(n => Eq(n.Match)).OrderByDescending(n => n.Actionable).FirstOrDefault()
