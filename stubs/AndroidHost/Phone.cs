@@ -193,6 +193,9 @@ namespace AndroidHost
                     if (!ib.IsEnabled) return $"{target} is disabled";
                     ib.SendClicked();
                     return null;
+                case FlyoutPage flyout:
+                    flyout.IsPresented = true;
+                    return null;
                 case ToolbarItem ti:
                     ((IMenuItemController)ti).Activate();
                     return null;

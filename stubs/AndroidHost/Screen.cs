@@ -100,6 +100,10 @@ namespace AndroidHost
                 Walk(sheet, 0, null);
                 return;
             }
+            // The navigation bar's drawer button of a flyout whose menu is closed.
+            var closed = popup == null ? HeadlessForms.Chain(HeadlessForms.RootPage).OfType<FlyoutPage>().FirstOrDefault(f => !f.IsPresented) : null;
+            if (closed?.Detail is NavigationPage nav && nav.CurrentPage != null && NavigationPage.GetHasNavigationBar(nav.CurrentPage))
+                Add(new ScreenNode { Text = "[ ≡ ] (side menu)", Match = "side menu", Element = closed, Actionable = true });
             var toolbar = top.ToolbarItems.Concat(HeadlessForms.Chain(HeadlessForms.RootPage).OfType<NavigationPage>().SelectMany(n => n.ToolbarItems)).ToList();
             foreach (var item in toolbar)
                 Add(new ScreenNode { Text = $"[ {item.Text} ] (toolbar)", Match = item.Text, AutomationId = item.AutomationId, Element = item, Actionable = true });

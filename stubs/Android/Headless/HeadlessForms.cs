@@ -195,7 +195,17 @@ namespace HeadlessAndroid
         public static global::Android.Webkit.WebView NativeWebView(WebView view) =>
             Renderers.TryGetValue(view, out var r) ? r.Control : null;
 
-        internal static bool SendBackButtonPressed() => RootPage?.SendBackButtonPressed() ?? false;
+        /// <summary>Back closes an open side menu (the drawer), else goes to the page on top.</summary>
+        internal static bool SendBackButtonPressed()
+        {
+            var flyout = Chain(RootPage).OfType<FlyoutPage>().FirstOrDefault(f => f.IsPresented);
+            if (flyout != null)
+            {
+                flyout.IsPresented = false;
+                return true;
+            }
+            return RootPage?.SendBackButtonPressed() ?? false;
+        }
 
         sealed class AlertDialog : ScreenDialog
         {
