@@ -66,19 +66,19 @@ namespace SelfServiceMonitor.Converters
         {
             switch (item.UnitOfMeasure)
             {
-                case UnitOfMeasure.Pieces:
+                case UnitOfMeasure.Piece:
                     return isImageView ? GetFormattedString(item.Quantity, AppResources.UnitOfMeasure_Piece_Long) : GetFormattedString(item.Quantity, AppResources.UnitOfMeasure_Piece_Short);
-                case UnitOfMeasure.Kilograms:
+                case UnitOfMeasure.Kilogram:
                     return GetFormattedString(item.Quantity, AppResources.UnitOfMeasure_Kilogram);
                 case UnitOfMeasure.Liter:
                     return GetFormattedString(item.Quantity, AppResources.UnitOfMeasure_Liter);
-                case UnitOfMeasure.Grams:
+                case UnitOfMeasure.Gram:
                     return GetFormattedString(item.Quantity, AppResources.UnitOfMeasure_Gram);
-                case UnitOfMeasure.LinearMeter:
+                case UnitOfMeasure.Meter:
                     return GetFormattedString(item.Quantity, AppResources.UnitOfMeasure_Meter);
-                case UnitOfMeasure.Square_Meter:
+                case UnitOfMeasure.Meter2:
                     return GetFormattedString(item.Quantity, AppResources.UnitOfMeasure_Meter2);
-                case UnitOfMeasure.Hours:
+                case UnitOfMeasure.Hour:
                     return GetFormattedString(item.Quantity, AppResources.UnitOfMeasure_Hour);
                 default:
                     return GetFormattedString(item.Quantity, AppResources.UnitOfMeasure_Hour);
@@ -93,19 +93,19 @@ namespace SelfServiceMonitor.Converters
         {
             switch (measure)
             {
-                case UnitOfMeasure.Pieces:
+                case UnitOfMeasure.Piece:
                     return AppResources.UnitOfMeasure_Piece_Long;
-                case UnitOfMeasure.Kilograms:
+                case UnitOfMeasure.Kilogram:
                     return AppResources.UnitOfMeasure_Kilogram;
                 case UnitOfMeasure.Liter:
                     return AppResources.UnitOfMeasure_Liter;
-                case UnitOfMeasure.Grams:
+                case UnitOfMeasure.Gram:
                     return AppResources.UnitOfMeasure_Gram;
-                case UnitOfMeasure.LinearMeter:
+                case UnitOfMeasure.Meter:
                     return AppResources.UnitOfMeasure_Meter;
-                case UnitOfMeasure.Square_Meter:
+                case UnitOfMeasure.Meter2:
                     return AppResources.UnitOfMeasure_Meter2;
-                case UnitOfMeasure.Hours:
+                case UnitOfMeasure.Hour:
                     return AppResources.UnitOfMeasure_Hour;
                 default:
                     return AppResources.UnitOfMeasure_Piece_Short;
@@ -116,19 +116,19 @@ namespace SelfServiceMonitor.Converters
         {
             switch (quantity.UnitOfMeasure)
             {
-                case UnitOfMeasure.Pieces:
+                case UnitOfMeasure.Piece:
                     return GetFormattedString(quantity.Quantity, AppResources.UnitOfMeasure_Piece_Short);
-                case UnitOfMeasure.Kilograms:
+                case UnitOfMeasure.Kilogram:
                     return GetFormattedString(quantity.Quantity, AppResources.UnitOfMeasure_Kilogram);
                 case UnitOfMeasure.Liter:
                     return GetFormattedString(quantity.Quantity, AppResources.UnitOfMeasure_Liter);
-                case UnitOfMeasure.Grams:
+                case UnitOfMeasure.Gram:
                     return GetFormattedString(quantity.Quantity, AppResources.UnitOfMeasure_Gram);
-                case UnitOfMeasure.LinearMeter:
+                case UnitOfMeasure.Meter:
                     return GetFormattedString(quantity.Quantity, AppResources.UnitOfMeasure_Meter);
-                case UnitOfMeasure.Square_Meter:
+                case UnitOfMeasure.Meter2:
                     return GetFormattedString(quantity.Quantity, AppResources.UnitOfMeasure_Meter2);
-                case UnitOfMeasure.Hours:
+                case UnitOfMeasure.Hour:
                     return GetFormattedString(quantity.Quantity, AppResources.UnitOfMeasure_Hour);
                 default:
                     return GetFormattedString(quantity.Quantity, AppResources.UnitOfMeasure_Hour);

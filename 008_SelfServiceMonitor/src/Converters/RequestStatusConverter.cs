@@ -73,25 +73,25 @@ namespace SelfServiceMonitor.Converters
             {
                 switch ((SurveillanceType) type)
                 {
-                    case SurveillanceType.AgeControl:
+                    case SurveillanceType.AgeVerification:
                         status = AppResources.AgeControl;
                         break;
                     case SurveillanceType.AssistanceRequired:
                         status = AppResources.AssistanceRequired;
                         break;
-                    case SurveillanceType.CameraControl:
+                    case SurveillanceType.VisualControl:
                         status = AppResources.VisualControl;
                         break;
-                    case SurveillanceType.ItemNotKnown:
+                    case SurveillanceType.UnknownItem:
                         status = AppResources.UnknownItem;
                         break;
-                    case SurveillanceType.PaperEmpty:
+                    case SurveillanceType.EmptyPaper:
                         status = AppResources.EmptyPaper;
                         break;
-                    case SurveillanceType.PaymentFailed:
+                    case SurveillanceType.OfflineBank:
                         status = AppResources.OfflineBank;
                         break;
-                    case SurveillanceType.ItemAlarm:
+                    case SurveillanceType.AlarmItem:
                         status = AppResources.AlarmItem;
                         break;
                     case SurveillanceType.ItemNotForSale:
@@ -100,16 +100,16 @@ namespace SelfServiceMonitor.Converters
                     case SurveillanceType.SubstanceItems:
                         status = AppResources.SubstanceItems;
                         break;
-                    case SurveillanceType.NumberOfItemsInSaleExceedsThreshold:
+                    case SurveillanceType.ItemsControl:
                         status = AppResources.ItemsControl;
                         break;
-                    case SurveillanceType.TotalSaleAmountTooLow:
+                    case SurveillanceType.LowTotalControl:
                         status = AppResources.LowTotalControl;
                         break;
-                    case SurveillanceType.ItemRemovedAfterScan:
+                    case SurveillanceType.ArticleRemovalControl:
                         status = AppResources.ArticleRemovalControl;
                         break;
-                    case SurveillanceType.UserIdFanout:
+                    case SurveillanceType.EmployeeControl:
                         status = AppResources.EmployeeControl;
                         break;
                     case SurveillanceType.PaperNearEmpty:
@@ -140,25 +140,25 @@ namespace SelfServiceMonitor.Converters
             string message;
             switch (type)
             {
-                case SurveillanceType.AgeControl:
+                case SurveillanceType.AgeVerification:
                     message = AppResources.AgeControlMessage;
                     break;
                 case SurveillanceType.AssistanceRequired:
                     message = AppResources.AssistanceRequiredMessage;
                     break;
-                case SurveillanceType.CameraControl:
+                case SurveillanceType.VisualControl:
                     message = AppResources.VisualControlMessage;
                     break;
-                case SurveillanceType.ItemNotKnown:
+                case SurveillanceType.UnknownItem:
                     message = AppResources.UnknownItemMessage;
                     break;
-                case SurveillanceType.PaperEmpty:
+                case SurveillanceType.EmptyPaper:
                     message = AppResources.EmptyPaperMessage;
                     break;
-                case SurveillanceType.PaymentFailed:
+                case SurveillanceType.OfflineBank:
                     message = AppResources.OfflineBankMessage;
                     break;
-                case SurveillanceType.ItemAlarm:
+                case SurveillanceType.AlarmItem:
                     message = AppResources.AlarmItemMessage;
                     break;
                 case SurveillanceType.ItemNotForSale:
@@ -167,16 +167,16 @@ namespace SelfServiceMonitor.Converters
                 case SurveillanceType.SubstanceItems:
                     message = AppResources.SubstanceItemsMessage;
                     break;
-                case SurveillanceType.NumberOfItemsInSaleExceedsThreshold:
+                case SurveillanceType.ItemsControl:
                     message = AppResources.ItemsControlMessage;
                     break;
-                case SurveillanceType.TotalSaleAmountTooLow:
+                case SurveillanceType.LowTotalControl:
                     message = AppResources.LowTotalControlMessage;
                     break;
-                case SurveillanceType.ItemRemovedAfterScan:
+                case SurveillanceType.ArticleRemovalControl:
                     message = AppResources.ArticleRemovalControlMessage;
                     break;
-                case SurveillanceType.UserIdFanout:
+                case SurveillanceType.EmployeeControl:
                     message = AppResources.EmployeeControlMessage;
                     break;
                 case SurveillanceType.PaperNearEmpty:
@@ -202,10 +202,10 @@ namespace SelfServiceMonitor.Converters
             string message;
             switch (type)
             {
-                case SurveillanceType.AgeControl:
+                case SurveillanceType.AgeVerification:
                     message = AppResources.PushNotificationMessageAgeControl;
                     break;
-                case SurveillanceType.ItemAlarm:
+                case SurveillanceType.AlarmItem:
                     message = AppResources.PushNotificationMessageAlarmItem;
                     break;
                 case SurveillanceType.AssistanceRequired:
@@ -217,19 +217,19 @@ namespace SelfServiceMonitor.Converters
                 case SurveillanceType.SubstanceItems:
                     message = AppResources.PushNotificationMessageSubstanceItems;
                     break;
-                case SurveillanceType.CameraControl:
+                case SurveillanceType.VisualControl:
                     message = AppResources.PushNotificationMessageVisualControl;
                     break;
-                case SurveillanceType.NumberOfItemsInSaleExceedsThreshold:
+                case SurveillanceType.ItemsControl:
                     message = AppResources.PushNotificationMessageItemsControl;
                     break;
-                case SurveillanceType.TotalSaleAmountTooLow:
+                case SurveillanceType.LowTotalControl:
                     message = AppResources.PushNotificationMessageLowTotalControl;
                     break;
-                case SurveillanceType.ItemRemovedAfterScan:
+                case SurveillanceType.ArticleRemovalControl:
                     message = AppResources.PushNotificationMessageArticleRemovalControl;
                     break;
-                case SurveillanceType.UserIdFanout:
+                case SurveillanceType.EmployeeControl:
                     message = AppResources.PushNotificationMessageEmployeeControl;
                     break;
                 default:

@@ -157,7 +157,7 @@ namespace SelfServiceMonitor.Fakes
                 Quantity = new CartItemQuantity
                 {
                     Quantity = _rng.Next(5),
-                    UnitOfMeasure = UnitOfMeasure.each,
+                    UnitOfMeasure = UnitOfMeasure.Piece,
                 },
                 Total = (decimal)_rng.NextDouble(),
                 Note = "",

@@ -128,7 +128,7 @@ namespace SelfServiceMonitor.Fakes
                     posUnit,
                         new AgeVerificationResponse
                         {
-                            AgeType = AgeType.AgeConfirmed,
+                            AgeType = AgeType.AgeNoDoubtAccepted,
                             AgeVerificationPerformedInfo = "Test",
                             VerifiedAge = 25,
                             Confirmed = true
@@ -139,7 +139,7 @@ namespace SelfServiceMonitor.Fakes
                     posUnit, cartId, 
                     new SaleFinishedInfoRequest
                     {
-                        Currency = CurrencyCode.Dollar,
+                        Currency = CurrencyCode.USD,
                         BoardingPassAndFlightInfo = new BoardingPassAndFlightInfo
                         {
                             BoardingPassCount = 1,
@@ -187,7 +187,7 @@ namespace SelfServiceMonitor.Fakes
         {
             return new SurveillanceSaleInformation
             {
-                Currency = CurrencyCode.Dollar,
+                Currency = CurrencyCode.USD,
                 NumberOfItems = 2,
                 NumberOfItemsDeleted = 0,
                 SaleTotal = 120
@@ -200,7 +200,7 @@ namespace SelfServiceMonitor.Fakes
             {
                 CartId = $"{storeNumber}-{cashRegisterNumber}-{sequenceNumber}",
                 CashRegisterNumber = cashRegisterNumber,
-                Currency = CurrencyCode.Dollar,
+                Currency = CurrencyCode.USD,
                 SequenceNumber = sequenceNumber,
                 StoreNumber = storeNumber,
                 TotalAmount = numberOfItems * 200,

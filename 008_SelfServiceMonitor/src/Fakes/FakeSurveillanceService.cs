@@ -2,7 +2,6 @@ using SelfServiceMonitor.Infrastructure.ApplicationProperties;
 using SelfServiceMonitor.Infrastructure.AppState;
 using SelfServiceMonitor.Infrastructure.NotificationService;
 using SelfServiceMonitor.Services.SurvellianceService;
-using SelfServiceMonitor.Services.SurvellianceService.Helpers;
 using SurveillanceService.Contract.Common;
 using SurveillanceService.Contract.Surveillance;
 using System;
@@ -10,6 +9,8 @@ using System.Threading.Tasks;
 
 namespace SelfServiceMonitor.Fakes
 {
+    using Helpers = SelfServiceMonitor.Services.SurveillanceService.Helpers;
+
     public class FakeSurveillanceService : ISurvellianceServiceClient
     {
         private readonly INotificationService _notificationService;

@@ -14,9 +14,9 @@ namespace SelfServiceMonitor.Infrastructure
         {
             return type switch
             {
-                SurveillanceType.AgeControl => AppResources.AgeControl,
+                SurveillanceType.AgeVerification => AppResources.AgeControl,
                 SurveillanceType.AssistanceRequired => AppResources.AssistanceRequired,
-                SurveillanceType.RandomControl => AppResources.RandomControl,
+                SurveillanceType.VisualControl => AppResources.RandomControl,
                 SurveillanceType.UnknownItem => AppResources.UnknownItem,
                 SurveillanceType.EmptyPaper => AppResources.EmptyPaper,
                 SurveillanceType.OfflineBank => AppResources.OfflineBank,
@@ -29,9 +29,9 @@ namespace SelfServiceMonitor.Infrastructure
                 SurveillanceType.EmployeeControl => AppResources.EmployeeControl,
                 SurveillanceType.PaperNearEmpty => AppResources.PaperNearEmpty,
                 SurveillanceType.CoverOpen => AppResources.CoverOpen,
-                SurveillanceType.UnknownInvalidFlight => AppResources.UnknownInvalidFlight,
+                SurveillanceType.InvalidFlight => AppResources.UnknownInvalidFlight,
                 SurveillanceType.QuotaExceeded => AppResources.QuotaExceeded,
-                SurveillanceType.SealingRequired => AppResources.SealingRequired,
+                SurveillanceType.ItemsNeedSealing => AppResources.SealingRequired,
                 SurveillanceType.SignatureRequired => AppResources.SignatureRequired,
                 SurveillanceType.BagDispenserEmpty => AppResources.BagDispenserEmpty,
                 SurveillanceType.BagDispenserProblem => AppResources.BagDispenserProblem,
@@ -52,9 +52,9 @@ namespace SelfServiceMonitor.Infrastructure
             // though ConvertTypeName gives it its own name.
             return type switch
             {
-                SurveillanceType.AgeControl => AppResources.AgeControlMessage,
+                SurveillanceType.AgeVerification => AppResources.AgeControlMessage,
                 SurveillanceType.AssistanceRequired => AppResources.AssistanceRequiredMessage,
-                SurveillanceType.RandomControl => AppResources.RandomControlMessage,
+                SurveillanceType.VisualControl => AppResources.RandomControlMessage,
                 SurveillanceType.UnknownItem => AppResources.AssistanceRequiredMessage,
                 SurveillanceType.EmptyPaper => AppResources.EmptyPaperMessage,
                 SurveillanceType.OfflineBank => AppResources.OfflineBankMessage,
@@ -67,9 +67,9 @@ namespace SelfServiceMonitor.Infrastructure
                 SurveillanceType.EmployeeControl => AppResources.EmployeeControlMessage,
                 SurveillanceType.PaperNearEmpty => AppResources.PaperNearEmptyMessage,
                 SurveillanceType.CoverOpen => AppResources.CoverOpenMessage,
-                SurveillanceType.UnknownInvalidFlight => AppResources.UnknownInvalidFlightMessage,
+                SurveillanceType.InvalidFlight => AppResources.UnknownInvalidFlightMessage,
                 SurveillanceType.QuotaExceeded => AppResources.AssistanceRequiredMessage,
-                SurveillanceType.SealingRequired => AppResources.SealingRequiredMessage,
+                SurveillanceType.ItemsNeedSealing => AppResources.SealingRequiredMessage,
                 SurveillanceType.SignatureRequired => AppResources.SignatureRequiredMessage,
                 SurveillanceType.BagDispenserEmpty => AppResources.AssistanceRequiredMessage,
                 SurveillanceType.BagDispenserProblem => AppResources.AssistanceRequiredMessage,
@@ -87,19 +87,19 @@ namespace SelfServiceMonitor.Infrastructure
         {
             return type switch
             {
-                SurveillanceType.AgeControl => AppResources.PushNotificationMessageAgeControl,
+                SurveillanceType.AgeVerification => AppResources.PushNotificationMessageAgeControl,
                 SurveillanceType.AlarmItem => AppResources.PushNotificationMessageAlarmItem,
                 SurveillanceType.AssistanceRequired => AppResources.PushNotificationMessageAssistanceRequired,
                 SurveillanceType.ItemNotForSale => AppResources.PushNotificationMessageItemNotForSale,
                 SurveillanceType.SubstanceItems => AppResources.PushNotificationMessageSubstanceItems,
-                SurveillanceType.RandomControl => AppResources.PushNotificationMessageRandomControl,
+                SurveillanceType.VisualControl => AppResources.PushNotificationMessageRandomControl,
                 SurveillanceType.ItemsControl => AppResources.PushNotificationMessageItemsControl,
                 SurveillanceType.LowTotalControl => AppResources.PushNotificationMessageLowTotalControl,
                 SurveillanceType.ArticleRemovalControl => AppResources.PushNotificationMessageArticleRemovalControl,
                 SurveillanceType.EmployeeControl => AppResources.PushNotificationMessageEmployeeControl,
-                SurveillanceType.UnknownInvalidFlight => AppResources.PushNotificationMessageInvalidFlight,
+                SurveillanceType.InvalidFlight => AppResources.PushNotificationMessageInvalidFlight,
                 SurveillanceType.QuotaExceeded => AppResources.PushNotificationMessageQuotaExceeded,
-                SurveillanceType.SealingRequired => AppResources.PushNotificationMessageSealingRequired,
+                SurveillanceType.ItemsNeedSealing => AppResources.PushNotificationMessageSealingRequired,
                 SurveillanceType.SignatureRequired => AppResources.PushNotificationMessageSignatureRequired,
                 SurveillanceType.BagDispenserEmpty => AppResources.PushNotificationMessageBagEmpty,
                 SurveillanceType.BagDispenserProblem => AppResources.PushNotificationMessageBagProblem,

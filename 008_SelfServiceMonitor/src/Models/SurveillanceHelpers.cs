@@ -16,6 +16,8 @@ using Xamarin.CommunityToolkit.ObjectModel;
 
 namespace SelfServiceMonitor.Models
 {
+	using Helpers = SelfServiceMonitor.Services.SurveillanceService.Helpers;
+
 	public class SurveillanceHelpers
 	{
 		/// <summary>

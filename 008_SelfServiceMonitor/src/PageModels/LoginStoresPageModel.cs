@@ -22,13 +22,10 @@ using SelfServiceMonitor.Infrastructure.AppState;
 using SelfServiceMonitor.Models.Authentication;
 using SelfServiceMonitor.PageModels;
 using SelfServiceMonitor.Resources;
-using SelfServiceMonitor.Resources.Themes;
 using SelfServiceMonitor.Services.AuthorizationService;
 using SelfServiceMonitor.Services.SurvellianceService;
-using SelfServiceMonitor.Services.UserAccountService;
 using SelfServiceMonitor.Utils;
 using SelfServiceMonitor.Views;
-using SelfServiceMonitor.Views.CustomControls;
 using Humanizer;
 using SelfServiceMonitorBackend.Contracts.AuthorizationApi;
 using SelfServiceMonitorBackend.Contracts.StoreApi;
@@ -140,7 +137,7 @@ namespace SelfServiceMonitor.PageModels
         _appState.CurrentStore.Set(storeInfo, null);
         if (storeInfo != null)
         {
-          MessagingCenter.Send(Constants.App, CustomEvents.StoreChanged, storeInfo.StoreNo);
+          MessagingCenter.Send(Utils.Constants.App, CustomEvents.StoreChanged, storeInfo.StoreNo);
         }
 
         // Replaces the whole navigation stack with the main app, so this page cannot be reached by

@@ -2,7 +2,6 @@ using Mobile.Xamarin.Controls.BottomSheet;
 
 using SelfServiceMonitor.PageModels;
 using SelfServiceMonitor.Services;
-using SelfServiceMonitor.Shared.Constants;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

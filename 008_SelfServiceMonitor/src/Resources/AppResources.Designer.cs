@@ -242,6 +242,24 @@ namespace SelfServiceMonitor.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Bag dispenser empty.
+        /// </summary>
+        public static string BagDispenserEmpty {
+            get {
+                return ResourceManager.GetString("BagDispenserEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Bag dispenser problem.
+        /// </summary>
+        public static string BagDispenserProblem {
+            get {
+                return ResourceManager.GetString("BagDispenserProblem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to DD/MM/YYYY.
         /// </summary>
         public static string BirthdayMask {
@@ -274,6 +292,15 @@ namespace SelfServiceMonitor.Resources {
         public static string Cancel {
             get {
                 return ResourceManager.GetString("Cancel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Total.
+        /// </summary>
+        public static string CartTotal {
+            get {
+                return ResourceManager.GetString("CartTotal", resourceCulture);
             }
         }
         
@@ -323,6 +350,15 @@ namespace SelfServiceMonitor.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Control triggered.
+        /// </summary>
+        public static string ControlTriggered {
+            get {
+                return ResourceManager.GetString("ControlTriggered", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Danger, lid open!.
         /// </summary>
         public static string CoverOpen {
@@ -346,6 +382,24 @@ namespace SelfServiceMonitor.Resources {
         public static string CustomerAssisted {
             get {
                 return ResourceManager.GetString("CustomerAssisted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Customer selected another item.
+        /// </summary>
+        public static string CustomerSelectedAnotherItem {
+            get {
+                return ResourceManager.GetString("CustomerSelectedAnotherItem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The customer selected another item than the one scanned.
+        /// </summary>
+        public static string CustomerSelectedAnotherItemMessage {
+            get {
+                return ResourceManager.GetString("CustomerSelectedAnotherItemMessage", resourceCulture);
             }
         }
         
@@ -467,11 +521,29 @@ namespace SelfServiceMonitor.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to You have been signed out because of inactivity. Please log in again..
+        /// </summary>
+        public static string InactivityErrorMessage {
+            get {
+                return ResourceManager.GetString("InactivityErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Invalid date....
         /// </summary>
         public static string InvalidDate {
             get {
                 return ResourceManager.GetString("InvalidDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Item.
+        /// </summary>
+        public static string ItemName {
+            get {
+                return ResourceManager.GetString("ItemName", resourceCulture);
             }
         }
         
@@ -526,6 +598,33 @@ namespace SelfServiceMonitor.Resources {
         public static string ItemsControlMessage {
             get {
                 return ResourceManager.GetString("ItemsControlMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Total.
+        /// </summary>
+        public static string ItemTotal {
+            get {
+                return ResourceManager.GetString("ItemTotal", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Item was not scanned.
+        /// </summary>
+        public static string ItemWasNotScanned {
+            get {
+                return ResourceManager.GetString("ItemWasNotScanned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to An item was placed in the bagging area without being scanned.
+        /// </summary>
+        public static string ItemWasNotScannedMessage {
+            get {
+                return ResourceManager.GetString("ItemWasNotScannedMessage", resourceCulture);
             }
         }
         
@@ -656,6 +755,15 @@ namespace SelfServiceMonitor.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to {0:N2} {1}.
+        /// </summary>
+        public static string MvnFormat {
+            get {
+                return ResourceManager.GetString("MvnFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Please choose another member number since the one you entered does not exist..
         /// </summary>
         public static string NoMemberAdded {
@@ -728,6 +836,159 @@ namespace SelfServiceMonitor.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        public static string Payment_Card {
+            get {
+                return ResourceManager.GetString("Payment_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cash.
+        /// </summary>
+        public static string Payment_Cash {
+            get {
+                return ResourceManager.GetString("Payment_Cash", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check.
+        /// </summary>
+        public static string Payment_Check {
+            get {
+                return ResourceManager.GetString("Payment_Check", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collector.
+        /// </summary>
+        public static string Payment_Collector {
+            get {
+                return ResourceManager.GetString("Payment_Collector", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Coupon.
+        /// </summary>
+        public static string Payment_Coupon {
+            get {
+                return ResourceManager.GetString("Payment_Coupon", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Credit note.
+        /// </summary>
+        public static string Payment_CreditNote {
+            get {
+                return ResourceManager.GetString("Payment_CreditNote", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Finance.
+        /// </summary>
+        public static string Payment_Finance {
+            get {
+                return ResourceManager.GetString("Payment_Finance", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Gift card.
+        /// </summary>
+        public static string Payment_GiftCard {
+            get {
+                return ResourceManager.GetString("Payment_GiftCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Aera.
+        /// </summary>
+        public static string Payment_GltAera {
+            get {
+                return ResourceManager.GetString("Payment_GltAera", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Instabank.
+        /// </summary>
+        public static string Payment_InstaBank {
+            get {
+                return ResourceManager.GetString("Payment_InstaBank", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Klarna.
+        /// </summary>
+        public static string Payment_Klarna {
+            get {
+                return ResourceManager.GetString("Payment_Klarna", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to MobilePay.
+        /// </summary>
+        public static string Payment_MobilePay {
+            get {
+                return ResourceManager.GetString("Payment_MobilePay", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Resurs Bank.
+        /// </summary>
+        public static string Payment_ResursBank {
+            get {
+                return ResourceManager.GetString("Payment_ResursBank", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Svea.
+        /// </summary>
+        public static string Payment_Svea {
+            get {
+                return ResourceManager.GetString("Payment_Svea", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Swish.
+        /// </summary>
+        public static string Payment_Swish {
+            get {
+                return ResourceManager.GetString("Payment_Swish", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unspecified.
+        /// </summary>
+        public static string Payment_Unspecified {
+            get {
+                return ResourceManager.GetString("Payment_Unspecified", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Vipps.
+        /// </summary>
+        public static string Payment_Vipps {
+            get {
+                return ResourceManager.GetString("Payment_Vipps", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to POS.
         /// </summary>
         public static string POS {
@@ -791,6 +1052,33 @@ namespace SelfServiceMonitor.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Bag dispenser empty.
+        /// </summary>
+        public static string PushNotificationMessageBagEmpty {
+            get {
+                return ResourceManager.GetString("PushNotificationMessageBagEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Bag dispenser problem.
+        /// </summary>
+        public static string PushNotificationMessageBagProblem {
+            get {
+                return ResourceManager.GetString("PushNotificationMessageBagProblem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Customer selected another item.
+        /// </summary>
+        public static string PushNotificationMessageCustomerSelectedAnotherItem {
+            get {
+                return ResourceManager.GetString("PushNotificationMessageCustomerSelectedAnotherItem", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to New Message.
         /// </summary>
         public static string PushNotificationMessageDefault {
@@ -805,6 +1093,15 @@ namespace SelfServiceMonitor.Resources {
         public static string PushNotificationMessageEmployeeControl {
             get {
                 return ResourceManager.GetString("PushNotificationMessageEmployeeControl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid flight.
+        /// </summary>
+        public static string PushNotificationMessageInvalidFlight {
+            get {
+                return ResourceManager.GetString("PushNotificationMessageInvalidFlight", resourceCulture);
             }
         }
         
@@ -827,11 +1124,56 @@ namespace SelfServiceMonitor.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Item was not scanned.
+        /// </summary>
+        public static string PushNotificationMessageItemWasNotScanned {
+            get {
+                return ResourceManager.GetString("PushNotificationMessageItemWasNotScanned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Total control.
         /// </summary>
         public static string PushNotificationMessageLowTotalControl {
             get {
                 return ResourceManager.GetString("PushNotificationMessageLowTotalControl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quota exceeded.
+        /// </summary>
+        public static string PushNotificationMessageQuotaExceeded {
+            get {
+                return ResourceManager.GetString("PushNotificationMessageQuotaExceeded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Random control.
+        /// </summary>
+        public static string PushNotificationMessageRandomControl {
+            get {
+                return ResourceManager.GetString("PushNotificationMessageRandomControl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sealing required.
+        /// </summary>
+        public static string PushNotificationMessageSealingRequired {
+            get {
+                return ResourceManager.GetString("PushNotificationMessageSealingRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signature required.
+        /// </summary>
+        public static string PushNotificationMessageSignatureRequired {
+            get {
+                return ResourceManager.GetString("PushNotificationMessageSignatureRequired", resourceCulture);
             }
         }
         
@@ -860,6 +1202,33 @@ namespace SelfServiceMonitor.Resources {
         public static string QrCodeForSettingUpSSM {
             get {
                 return ResourceManager.GetString("QrCodeForSettingUpSSM", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Quota exceeded.
+        /// </summary>
+        public static string QuotaExceeded {
+            get {
+                return ResourceManager.GetString("QuotaExceeded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Random control.
+        /// </summary>
+        public static string RandomControl {
+            get {
+                return ResourceManager.GetString("RandomControl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The sale has been picked for a random control.
+        /// </summary>
+        public static string RandomControlMessage {
+            get {
+                return ResourceManager.GetString("RandomControlMessage", resourceCulture);
             }
         }
         
@@ -1035,6 +1404,24 @@ namespace SelfServiceMonitor.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Sealing required.
+        /// </summary>
+        public static string SealingRequired {
+            get {
+                return ResourceManager.GetString("SealingRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Items in the sale must be sealed before the customer leaves.
+        /// </summary>
+        public static string SealingRequiredMessage {
+            get {
+                return ResourceManager.GetString("SealingRequiredMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Selected store.
         /// </summary>
         public static string SelectStore {
@@ -1067,6 +1454,24 @@ namespace SelfServiceMonitor.Resources {
         public static string SideMenuStoreDisplayName {
             get {
                 return ResourceManager.GetString("SideMenuStoreDisplayName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signature required.
+        /// </summary>
+        public static string SignatureRequired {
+            get {
+                return ResourceManager.GetString("SignatureRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The customer must sign the receipt.
+        /// </summary>
+        public static string SignatureRequiredMessage {
+            get {
+                return ResourceManager.GetString("SignatureRequiredMessage", resourceCulture);
             }
         }
         
@@ -1311,6 +1716,24 @@ namespace SelfServiceMonitor.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Invalid flight.
+        /// </summary>
+        public static string UnknownInvalidFlight {
+            get {
+                return ResourceManager.GetString("UnknownInvalidFlight", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The boarding pass does not match a known flight.
+        /// </summary>
+        public static string UnknownInvalidFlightMessage {
+            get {
+                return ResourceManager.GetString("UnknownInvalidFlightMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Unknown Item.
         /// </summary>
         public static string UnknownItem {
@@ -1352,6 +1775,15 @@ namespace SelfServiceMonitor.Resources {
         public static string VisualControlMessage {
             get {
                 return ResourceManager.GetString("VisualControlMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} warnings.
+        /// </summary>
+        public static string Warnings {
+            get {
+                return ResourceManager.GetString("Warnings", resourceCulture);
             }
         }
         

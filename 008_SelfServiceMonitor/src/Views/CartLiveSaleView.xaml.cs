@@ -3,7 +3,6 @@ namespace SelfServiceMonitor.Views;
 using System.Collections.Generic;
 using Microsoft.IdentityModel.Tokens;
 using Mobile.Xamarin.Infrastructure.AppColors;
-using SelfServiceMonitor.Infrastructure.Printing;
 using SelfServiceMonitor.Models;
 using SelfServiceMonitor.Models.PosApi;
 using SelfServiceMonitor.Resources;

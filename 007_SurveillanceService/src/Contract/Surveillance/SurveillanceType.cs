@@ -60,6 +60,19 @@ namespace SurveillanceService.Contract.Surveillance
         /// <summary>
         /// Last member, value 31. Append new types after it.
         /// </summary>
-        CustomerSelectedAnotherItem
+        CustomerSelectedAnotherItem,
+        /// <summary>
+        /// Types the app handles that have no request class of their own (value 32 onwards).
+        /// </summary>
+        ControlTriggered,
+        ResetControl,
+        NotificationType,
+        SaleInformation,
+        CurrentPaymentMethod,
+        MinAge,
+        MinAgeOverride,
+        VisualInspection,
+        InactivityTimeout,
+        ActiveCart
     }
 }

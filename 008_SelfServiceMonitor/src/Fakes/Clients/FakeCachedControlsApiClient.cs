@@ -14,5 +14,10 @@ namespace SelfServiceMonitor.Fakes.Clients
         {
             return Task.FromResult((IEnumerable<CacheEntryForPosUnit>)null);
         }
+
+        public Task<IEnumerable<SelfServiceMonitorBackend.Contracts.CacheEntryForCashRegister>> GetRegisters(int storeNumber)
+        {
+            return Task.FromResult((IEnumerable<SelfServiceMonitorBackend.Contracts.CacheEntryForCashRegister>)null);
+        }
     }
 }

@@ -11,6 +11,12 @@ namespace SelfServiceMonitor.Fakes.Clients
             return Task.FromResult("fakeConnectionString");
         }
 
+        public Task RegisterDevice(string installationId, System.Collections.Generic.IDictionary<SurveillanceService.Contract.Surveillance.SurveillanceType, SelfServiceMonitorBackend.Contracts.NotificationHubAccessApi.NotificationTemplateDetails> installationTemplateMessages)
+        {
+            // Nothing is registered anywhere.
+            return Task.CompletedTask;
+        }
+
         public Task UnregisterDevice(string installationId)
         {
             // Throws on every call, so code paths that unregister the device cannot run against

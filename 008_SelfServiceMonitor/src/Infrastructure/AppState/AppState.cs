@@ -28,6 +28,10 @@ namespace SelfServiceMonitor.Infrastructure.AppState
         public IBaseStateModel<UserAccess> UserAccess { get; private set; }
         public IBaseStateModel<StoreInfo> CurrentStore { get; private set; }
         public IBaseStateModel<DeviceState> DeviceState { get; private set; }
+        public IBaseStateModel<SelfServiceMonitorBackend.Contracts.ConfigurationApi.Configuration> Configuration { get; private set; }
+        public IBaseStateModel<bool> IsOffline { get; private set; }
+        public IBaseStateModel<CurrentOpenPageModel> OpenPageModel { get; private set; }
+        public IBaseStateModel<PushNotificationInfo> PushNotificationInfo { get; private set; }
 
         /// <summary>
         /// Swaps in fresh model instances; subscribers still attached to the old instances receive
@@ -41,6 +45,10 @@ namespace SelfServiceMonitor.Infrastructure.AppState
             // slices, which start as empty objects.
             CurrentStore = new BaseStateModel<StoreInfo>(null);
             DeviceState = new DeviceStateModel(_applicationProperties);
+            Configuration = new BaseStateModel<SelfServiceMonitorBackend.Contracts.ConfigurationApi.Configuration>(null);
+            IsOffline = new BaseStateModel<bool>();
+            OpenPageModel = new BaseStateModel<CurrentOpenPageModel>(null);
+            PushNotificationInfo = new BaseStateModel<PushNotificationInfo>(null);
         }
     }
 }

@@ -1,18 +1,7 @@
-using SelfServiceMonitor.Features.AddItemsToCart;
-using SelfServiceMonitor.Features.Common.LoyaltyCard;
-using SelfServiceMonitor.Features.Common.LoyaltyMembershipNumber;
-using SelfServiceMonitor.Features.Common.SignatureReceipt;
-using SelfServiceMonitor.Features.Common.SsApp;
 using SelfServiceMonitor.Infrastructure.AppState.Notifications;
-using SelfServiceMonitor.Infrastructure.AppState.RequestManagementState;
-using SelfServiceMonitor.Features.Screen1;
-using SelfServiceMonitor.Features.Screen2;
-using SelfServiceMonitor.Features.Screen3;
-using SelfServiceMonitor.Features.Screen4;
 using SelfServiceMonitor.Infrastructure.AppState.StateModels;
-using SelfServiceMonitor.Infrastructure.ValidationProvider;
+using SelfServiceMonitor.Models;
 using SelfServiceMonitor.Models.Authentication;
-using SelfServiceMonitor.Services.ClientGeneratedBffDtos;
 using SelfServiceMonitorBackend.Contracts.AuthorizationApi;
 using SelfServiceMonitorBackend.Contracts.StoreApi;
 
@@ -31,6 +20,10 @@ namespace SelfServiceMonitor.Infrastructure.AppState
         /// Synchronized so notifications can be added from background handlers while the UI reads
         /// them.
         /// </summary>
+        IBaseStateModel<SelfServiceMonitorBackend.Contracts.ConfigurationApi.Configuration> Configuration { get; }
+        IBaseStateModel<bool> IsOffline { get; }
+        IBaseStateModel<CurrentOpenPageModel> OpenPageModel { get; }
+        IBaseStateModel<PushNotificationInfo> PushNotificationInfo { get; }
         SynchronizedObservableCollection<INotification> Notifications { get; }
 
         /// <summary>

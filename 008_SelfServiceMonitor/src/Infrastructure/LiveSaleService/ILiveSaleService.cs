@@ -1,11 +1,4 @@
 using System.Threading.Tasks;
-using SelfServiceMonitor.Features.Common.Checkout;
-using SelfServiceMonitor.Features.Common.ReturnsReferral;
-using SelfServiceMonitor.Features.Common.SignatureReceipt;
-using SelfServiceMonitor.Features.Common.StatementReceipt;
-using SelfServiceMonitor.Features.Common.SurveillanceControlAlert;
-using SelfServiceMonitor.Infrastructure.LaneService;
-using SelfServiceMonitor.Infrastructure.LiveSaleService.QueueLaneService;
 using SelfServiceMonitorBackend.Contracts.StoreApi;
 
 namespace SelfServiceMonitor.Infrastructure.LiveSaleService

@@ -17,6 +17,8 @@ namespace SelfServiceMonitor.Infrastructure.LoggerService
             _logger = loggerFactory.CreateLogger<MonitorAppLoggerService>();
         }
 
+        Task ILoggerService.LogException(Exception e, string methodName) => LogException(e, methodName);
+
         public async Task LogException(Exception e, [CallerMemberName] string methodName = "", params (string, string)[] additionalData)
         {
             var properties = new System.Collections.Generic.Dictionary<string, string>(System.StringComparer.Ordinal) { { "Method", methodName } };

@@ -5,8 +5,6 @@ using Mobile.Xamarin.Controls.PosPage.Toast;
 using Mobile.Xamarin.Infrastructure;
 using SelfServiceMonitor.Models;
 using SelfServiceMonitor.PageModels;
-using SelfServiceMonitor.Services.LookupService.Models;
-using static SelfServiceMonitor.Features.Common.Global.GlobalConstants;
 
 namespace SelfServiceMonitor.Infrastructure.NotificationService
 {
@@ -20,12 +18,13 @@ namespace SelfServiceMonitor.Infrastructure.NotificationService
         /// Returns true when the accept button is chosen.
         /// </summary>
         Task<bool> DisplayAlert(string title, string message, string accept, string cancel);
+        Task<IDismissableAlert> DisplayDismissableAlert(string title, string message, string cancel);
         Task<IDismissableAlert> DisplayDismissableAlert(string title, string message, string accept, string cancel);
         /// <summary>
         /// Runs the action while the alert is shown; the returned task completes with the action's
         /// result, and the token lets dismissing the alert stop it.
         /// </summary>
-        Task<(IDismissableAlert, Task<AlertWithActionResult<T>>)> DisplayAlertWithAction<T>(string title, string message, string accept, string cancel, Func<CancellationToken, Task<T>> action);
+        Task<(IDismissableAlert alert, Task<AlertWithActionResult<T>> resultTask)> DisplayAlertWithAction<T>(string title, string message, string accept, string cancel, Func<CancellationToken, Task<T>> action);
         /// <summary>
         /// The optional callback configures the page model before the sheet is shown.
         /// </summary>

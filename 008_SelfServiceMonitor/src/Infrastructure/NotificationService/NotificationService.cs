@@ -32,6 +32,12 @@ namespace SelfServiceMonitor.Infrastructure.NotificationService
             return Application.Current.MainPage.DisplayAlert(title, message, accept?.ToUpperInvariant(), cancel?.ToUpperInvariant());
         }
 
+        public Task<IDismissableAlert> DisplayDismissableAlert(string title, string message, string cancel)
+        {
+            // One button only: the alert has no accept caption.
+            return DisplayDismissableAlert(title, message, null, cancel);
+        }
+
         public Task<IDismissableAlert> DisplayDismissableAlert(string title, string message, string accept, string cancel)
         {
             // The dialog is created on the main thread, whatever thread calls this.

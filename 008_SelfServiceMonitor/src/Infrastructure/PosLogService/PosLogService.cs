@@ -73,7 +73,7 @@ namespace SelfServiceMonitor.Infrastructure.PosLogService
                         SerialNumber = article.SerialNumber,
                         TotalDiscountAmount = article.DiscountSubtotal,
                         Note = article.LineNote,
-                        IsReturn = article.Direction == Direction.Negative,
+                        IsReturn = article.Direction == Direction.Return,
                         IsGift = article.GiftReceiptInfo != null
                     };
                 })

@@ -6,7 +6,6 @@ using Sentry.Extensions.Logging;
 using Sentry.Extensibility;
 using SelfServiceMonitor.Infrastructure.ApplicationProperties;
 using SelfServiceMonitor.Infrastructure.ConfigurationService;
-using SelfServiceMonitor.Infrastructure.Dependencies;
 using ILoggerFactory = Microsoft.Extensions.Logging.ILoggerFactory;
 
 namespace SelfServiceMonitor.Infrastructure.Telemetry

@@ -4,7 +4,6 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Text.Json.Serialization;
 using TALMEVIO.POSReporting.POSLogExtractorCore.Engine;
-using SelfServiceMonitor.Infrastructure.Extensions;
 using SurveillanceService.Contract.Common;
 using SurveillanceService.Contracts.PosApi;
 using Xamarin.CommunityToolkit.ObjectModel;

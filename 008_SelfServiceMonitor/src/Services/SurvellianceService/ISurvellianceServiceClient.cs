@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Mobile.Xamarin.Features.Common.Barcode;
 using Mobile.Xamarin.Infrastructure;
-using SelfServiceMonitor.Features.Screen1;
-using SelfServiceMonitor.Features.Screen1.ItemsListing;
 using SelfServiceMonitorBackend.Contracts.StoreApi;
 using SurveillanceService.Client;
 using SurveillanceService.Contract.Common;

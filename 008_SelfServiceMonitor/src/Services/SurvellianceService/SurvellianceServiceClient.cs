@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -8,6 +9,7 @@ using SelfServiceMonitor.Infrastructure;
 using SelfServiceMonitor.Infrastructure.ApplicationProperties;
 using SelfServiceMonitor.Infrastructure.AppState;
 using SelfServiceMonitor.Infrastructure.NotificationService;
+using SelfServiceMonitor.Services.SurveillanceService;
 using Mobile.Xamarin.Interfaces;
 using SurveillanceService.Client;
 using SurveillanceService.Client.Security;
@@ -21,8 +23,10 @@ namespace SelfServiceMonitor.Services.SurvellianceService
     /// filters incoming messages to that store, and sends requests, responses, status and live-sale
     /// commands to the same group. StartAsync must run before any Add...Handler or GetConnectionId
     /// call, since those use the hub client without a null check.
+    /// It also serves ISurveillanceServiceClient: handlers registered there by id are kept here
+    /// and attached to every hub client StartAsync creates.
     /// </summary>
-    public class SurvellianceServiceClient : ISurvellianceServiceClient
+    public class SurvellianceServiceClient : ISurvellianceServiceClient, ISurveillanceServiceClient
     {
         #region fields
 
@@ -33,6 +37,11 @@ namespace SelfServiceMonitor.Services.SurvellianceService
         private SignalRServerlessHubClient _hubClient;
         private int _storeNo;
         private string _tenantId;
+        private readonly ConcurrentDictionary<string, Func<SurveillanceRequest, Task>> _requestHandlers = new();
+        private readonly ConcurrentDictionary<string, Action<SurveillanceResponse>> _responseHandlers = new();
+        private readonly ConcurrentDictionary<string, Action<SurveillancePosStatus>> _posStatusHandlers = new();
+        private readonly ConcurrentDictionary<string, Func<string, Task>> _reconnectedHandlers = new();
+        private readonly ConcurrentDictionary<string, Func<Exception, Task>> _disconnectedHandlers = new();
 
         /// <summary>
         /// Incoming requests and responses are passed on only when their type is in one of these
@@ -41,14 +50,14 @@ namespace SelfServiceMonitor.Services.SurvellianceService
         /// </summary>
         public static readonly HashSet<SurveillanceType> SurveillanceTypesThatAreControls = new()
         {
-            SurveillanceType.VisualControlRequired,
+            SurveillanceType.VisualControl,
             SurveillanceType.AssistanceRequired,
             SurveillanceType.ReceivingAssistance,
             SurveillanceType.ItemsControl,
             SurveillanceType.ResetControl,
             SurveillanceType.LowTotalControl,
-            SurveillanceType.EmployeeIdControl,
-            SurveillanceType.AgeControl,
+            SurveillanceType.EmployeeControl,
+            SurveillanceType.AgeVerification,
             SurveillanceType.ForceControl
         };
 
@@ -56,17 +65,17 @@ namespace SelfServiceMonitor.Services.SurvellianceService
         {
             SurveillanceType.AlarmItem,
             SurveillanceType.ItemNotForSale,
-            SurveillanceType.ShowSubstanceItems,
+            SurveillanceType.SubstanceItems,
             SurveillanceType.NotificationType,
             SurveillanceType.CoverOpen,
-            SurveillanceType.PaperEmpty,
+            SurveillanceType.EmptyPaper,
             SurveillanceType.PaperNearEmpty
         };
 
         public static readonly HashSet<SurveillanceType> SurveillanceTypesThatAreSaleInformation = new()
         {
             SurveillanceType.SaleStarted,
-            SurveillanceType.SaleFinished,
+            SurveillanceType.SaleFinishedInfo,
             SurveillanceType.SaleInformation,
             SurveillanceType.CurrentPaymentMethod,
         };
@@ -101,6 +110,7 @@ namespace SelfServiceMonitor.Services.SurvellianceService
                 var url = await _signalREndpointProvider.GetSignalRHubClientUrl(hubName);
 
                 _hubClient = new SignalRServerlessHubClient(_signalREndpointProvider, hubName, url);
+                AttachHandlersById();
                 // The group is joined before the connection is started, so no store messages are
                 // missed between start and join.
                 await _hubClient.JoinGroupAsync(SurveillanceSignalRHub.GetStoreSubscriptionGroupName(_storeNo));
@@ -115,6 +125,37 @@ namespace SelfServiceMonitor.Services.SurvellianceService
         public bool IsConnected()
         {
             return (_hubClient != null) && (_hubClient.ConnectionState == HubConnectionState.Connected);
+        }
+
+        public bool IsDisconnected()
+        {
+            return (_hubClient == null) || (_hubClient.ConnectionState == HubConnectionState.Disconnected);
+        }
+
+        /// <summary>
+        /// A handler added again under the same id replaces the earlier one.
+        /// </summary>
+        public void AddRequestHandler(string id, Func<SurveillanceRequest, Task> handler) => _requestHandlers[id] = handler;
+
+        public void AddResponseHandler(string id, Action<SurveillanceResponse> handler) => _responseHandlers[id] = handler;
+
+        public void AddPosStatusHandler(string id, Action<SurveillancePosStatus> handler) => _posStatusHandlers[id] = handler;
+
+        public void AddReconnectedHandler(string id, Func<string, Task> handler) => _reconnectedHandlers[id] = handler;
+
+        public void ApplyDisconnectedHandler(string id, Func<Exception, Task> handler) => _disconnectedHandlers[id] = handler;
+
+        /// <summary>
+        /// One dispatcher per message kind goes on the new hub client; it calls the handlers
+        /// registered by id at the time a message arrives, after the same store and type filters.
+        /// </summary>
+        private void AttachHandlersById()
+        {
+            AddRequestHandler(request => Task.WhenAll(_requestHandlers.Values.Select(handler => handler(request))));
+            AddResponseHandler(response => { foreach (var handler in _responseHandlers.Values) handler(response); });
+            AddPosStatusHandler(status => { foreach (var handler in _posStatusHandlers.Values) handler(status); });
+            _hubClient.AddReconnectedHandler(connectionId => Task.WhenAll(_reconnectedHandlers.Values.Select(handler => handler(connectionId))));
+            _hubClient.AddDisconnectedHandler(exception => Task.WhenAll(_disconnectedHandlers.Values.Select(handler => handler(exception))));
         }
 
         /// <summary>
@@ -544,7 +585,9 @@ namespace SelfServiceMonitor.Services.SurvellianceService
         /// Choosing Reconnect calls StartAsync, which can show this prompt again if it fails, so
         /// repeated failures give repeated prompts but no loop without user input.
         /// </summary>
-        private async Task SignalRNotConnectedError()
+        private Task SignalRNotConnectedError() => ShowSignalRNotConnectedError();
+
+        public async Task<bool> ShowSignalRNotConnectedError()
         {
             var response = await _notificationService.DisplayAlert("Error", "Not connected to SignalR", "Reconnect", "Cancel");
             PlaySounds.VibrateAndPlaySound(PlaySounds.SoundType.Error);
@@ -554,6 +597,7 @@ namespace SelfServiceMonitor.Services.SurvellianceService
                 // to the old client are not carried over.
                 await this.StartAsync();
             }
+            return response;
         }
     }
 }
