@@ -72,7 +72,20 @@ namespace AndroidHost
             return app.GetName().Name.ToLowerInvariant();
         }
 
-        void Settle() => _loop.PumpUntilIdle(Quiet, MaxWait);
+        /// <summary>Waits for the app as a person does: until it is idle and no loading indicator turns (at most MaxWait).</summary>
+        void Settle()
+        {
+            var end = DateTime.UtcNow + MaxWait;
+            _loop.PumpUntilIdle(Quiet, MaxWait);
+            while (DateTime.UtcNow < end && !AndroidSystem.AppKilled && AndroidSystem.Dialogs.Top == null)
+            {
+                _screen.Read();
+                if (!_screen.Loading)
+                    break;
+                _loop.PumpFor(TimeSpan.FromMilliseconds(100));
+                _loop.PumpUntilIdle(Quiet, end - DateTime.UtcNow);
+            }
+        }
 
         /// <summary>Carries out one command line and returns the screen afterwards (with a line "! ..." when the command could not be done).</summary>
         public string Execute(string line)

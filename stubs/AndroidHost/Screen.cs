@@ -225,9 +225,30 @@ namespace AndroidHost
                 case ItemsView items:
                     WalkItemsView(items, depth);
                     return;
+                case Layout<View> bindable when BindableLayout.GetItemsSource(bindable) != null:
+                    var index = 0;
+                    foreach (var child in bindable.Children.ToList())
+                        if (Shown(child))
+                            WalkLine(bindable, child, child.BindingContext, index++, depth, "- ");
+                    return;
             }
+            var start = Nodes.Count;
             foreach (var child in ((IElementController)element).LogicalChildren.ToList())
                 Walk(child, depth, item);
+            // What stands side by side is read as one line.
+            if (element is StackLayout { Orientation: StackOrientation.Horizontal } || element is FlexLayout { Direction: FlexDirection.Row })
+                Merge(start, depth, item);
+        }
+
+        void Merge(int start, int depth, ListItem item)
+        {
+            var parts = Nodes.Skip(start).Where(n => n.Printed).ToList();
+            if (parts.Count < 2)
+                return;
+            foreach (var p in parts)
+                p.Printed = false;
+            var line = string.Join(" ", parts.Select(p => p.Text));
+            Add(new ScreenNode { Text = line, Match = line, Depth = depth, Item = item, Element = parts[0].Element is Label ? parts[0].Element : null });
         }
 
         string PreviousText() => Nodes.LastOrDefault(n => n.Element is Label)?.Match;
@@ -309,7 +330,7 @@ namespace AndroidHost
                 Add(new ScreenNode { Text = tc.Text + (string.IsNullOrEmpty(tc.Detail) ? "" : " | " + tc.Detail), Match = tc.Text, Element = tc, Item = item });
             else
                 Walk(root, depth + 1, item);
-            var parts = Nodes.Skip(start).ToList();
+            var parts = Nodes.Skip(start).Where(n => n.Printed).ToList();
             foreach (var p in parts)
                 p.Printed = false;
             var line = string.Join(" | ", parts.Select(p => p.Text));
@@ -338,6 +359,9 @@ namespace AndroidHost
                 }
             WalkHeader(list.Footer, list.FooterTemplate, null, depth);
         }
+
+        /// <summary>True while a loading indicator turns on the screen.</summary>
+        public bool Loading => Nodes.Any(n => n.Element is ActivityIndicator);
 
         /// <summary>The screen as text: the header and every printed line, indented by list depth.</summary>
         public string Render() =>
