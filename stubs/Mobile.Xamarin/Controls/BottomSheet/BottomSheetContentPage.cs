@@ -87,7 +87,8 @@ namespace Mobile.Xamarin.Controls.BottomSheet
         private void CloseByUser(Sheet sheet)
         {
             var top = _sheets.LastOrDefault();
-            if (top == sheet && (sheet.View as BottomSheetContentView)?.CanClickOutside != false)
+            // Either the view or its page model can forbid closing from outside.
+            if (top == sheet && (sheet.View as BottomSheetContentView)?.CanClickOutside != false && sheet.PageModel.CanClickOutside)
                 RemoveBottomSheet(sheet.PageModel);
         }
     }
