@@ -24,6 +24,7 @@ using SelfServiceMonitor.Infrastructure.Telemetry;
 using SelfServiceMonitor.PageModels;
 using SelfServiceMonitor.Resources;
 using SelfServiceMonitor.Services.AuthenticationService;
+using SelfServiceMonitor.Services.AuthenticationService.OidcClient;
 using SelfServiceMonitor.Services.AuthorizationService;
 using SelfServiceMonitor.Services.SaleHistoryService;
 using SelfServiceMonitor.Services.SurveillanceService;
@@ -141,6 +142,8 @@ namespace SelfServiceMonitor
             {
                 container.Register<IAuthorizationService, AuthorizationService>();
                 container.Register<ISecureStorageService, XamarinSecureStorageService>();
+                container.Register<IOidcClientBuilder, OidcClientBuilder>();
+                container.Register<IAuthenticationService, AuthenticationService>();
             }
         }
 
