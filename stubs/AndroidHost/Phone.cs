@@ -308,6 +308,7 @@ namespace AndroidHost
             if (_loop != null && !Finished && !AndroidSystem.AppKilled)
                 _loop.RunNow(AndroidSystem.Shutdown);
             Finished = true;
+            HeadlessForms.Uninstall();
             SynchronizationContext.SetSynchronizationContext(_previousContext);
         }
     }

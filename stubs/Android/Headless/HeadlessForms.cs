@@ -74,6 +74,25 @@ namespace HeadlessAndroid
             ApplyScreen();
         }
 
+        /// <summary>The phone is switched off: Xamarin.Forms is left without a platform, as before Forms.Init.</summary>
+        public static void Uninstall()
+        {
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(Subscriber, Page.ActionSheetSignalName);
+            MessagingCenter.Unsubscribe<Page, PromptArguments>(Subscriber, Page.PromptSignalName);
+            if (UiLoop.Main != null)
+                UiLoop.Main.AfterWork -= Refresh;
+            if (Forms.IsInitialized)
+            {
+                Device.PlatformServices = null;
+                Ticker.SetDefault(null);
+                Forms.Reset();
+            }
+            if (Application != null && Application.Current == Application)
+                Application.Current = null;
+            Application = null;
+        }
+
         internal static void Load(Application application)
         {
             Application = application;
