@@ -163,6 +163,12 @@ namespace SelfServiceMonitor.Droid
             });
 
             NotificationHub.SetListener(new AzureListener());        
+            // AzureListener posts on this channel; from Android 8 a notification on a channel that
+            // was never created is dropped.
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
+            {
+                NotificationManager.FromContext(this)?.CreateNotificationChannel(new NotificationChannel(CHANNEL_ID, "Surveillance requests", NotificationImportance.High));
+            }
 
             // The status bar setup goes on the window before the Forms app is loaded. The insets
             // listener goes on the content root after LoadApplication has filled it.

@@ -18,6 +18,13 @@ namespace SelfServiceMonitor.Droid.PushNotifications
         {
             var intent = new Intent(context, typeof(MainActivity));
             intent.AddFlags(ActivityFlags.SingleTop);
+            // A tap reaches OnNewIntent as a tap on a notification the system posted does: main
+            // action, this package as collapse key, the push data (with corellationId) as extras.
+            intent.SetAction(Constants.entryPointAction).PutExtra("collapse_key", Constants.packageName);
+            foreach (var data in message.Data)
+            {
+                intent.PutExtra(data.Key, data.Value);
+            }
             // OneShot makes the tap intent usable once; Immutable is required for pending intents
             // on recent Android versions.
             var pendingIntent = PendingIntent.GetActivity(context, 0, intent,

@@ -40,6 +40,7 @@ namespace Android.OS
     {
         Lollipop = 21,
         M = 23,
+        O = 26,
         Q = 29,
         R = 30,
         UpsideDownCake = 34,
