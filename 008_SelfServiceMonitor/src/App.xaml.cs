@@ -197,6 +197,10 @@ namespace SelfServiceMonitor
                     var surveillanceServiceClient = container.Resolve<SurvellianceServiceClient>();
                     container.Register<ISurvellianceServiceClient>(surveillanceServiceClient);
                     container.Register<ISurveillanceServiceClient>(surveillanceServiceClient);
+
+                    // The push hub registers through the signed-in backend client; the store tag
+                    // follows with the next "StoreChanged".
+                    container.Resolve<IPushNotificationHubClient>().Init().SafeFireAndForget();
                 }
 
                 new FreshNavigationContainer(FreshPageModelResolver.ResolvePageModel<LoginStoresPageModel>(), NavigationStacks.StoreSelectNavigationStack);
