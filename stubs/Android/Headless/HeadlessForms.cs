@@ -50,6 +50,7 @@ namespace HeadlessAndroid
             // Loaded now so that DependencyService finds its resource loader (merged XAML resource dictionaries).
             _ = typeof(Xamarin.Forms.Xaml.Extensions).Assembly;
             Device.PlatformServices = new PlatformServices();
+            Xamarin.Essentials.FileSystem.AppDataDirectory = AndroidSystem.DataDirectory;
             Device.Info = new ScreenInfo();
             Device.SetIdiom(AndroidSystem.Tablet ? TargetIdiom.Tablet : TargetIdiom.Phone);
             Device.SetFlags(flags);
