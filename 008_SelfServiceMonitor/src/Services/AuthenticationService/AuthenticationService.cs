@@ -97,29 +97,42 @@ namespace SelfServiceMonitor.Services.AuthenticationService
                     : _oidcClientBuilder.UseDefaultLogin();
                 _oidcClient = await builder.BuildAndRegister();
 
+                // Only the wait in the browser can be cancelled (the login page cancels when it
+                // appears again, as it does when the browser hands back to the app); once the
+                // browser has answered, the code is redeemed regardless.
+                var state = await _oidcClient.PrepareLoginAsync();
+                BrowserResult browserResult;
                 using (cancellationToken.Register(TryCancel))
                 {
-                    var result = await _oidcClient.LoginAsync(new LoginRequest(), cancellationToken);
-                    if (result.IsError)
-                    {
-                        _logger.LogWarning("Sign-in failed: {Error} {Description}", result.Error, result.ErrorDescription);
-                        if (result.Error == BrowserResultType.UserCancel.ToString() || cancellationToken.IsCancellationRequested)
-                        {
-                            return new Result();
-                        }
+                    browserResult = await _oidcClient.Options.Browser.InvokeAsync(new BrowserOptions(state.StartUrl, _oidcClient.Options.RedirectUri), cancellationToken);
+                }
 
-                        return cashier && result.ErrorDescription?.Contains(ErrorSeparator) == true
-                            ? new Result(result.ErrorDescription.Split(new[] { ErrorSeparator }, StringSplitOptions.RemoveEmptyEntries))
-                            : new Result(false);
+                if (browserResult.ResultType != BrowserResultType.Success)
+                {
+                    _logger.LogWarning("Sign-in failed in the browser: {Result} {Error}", browserResult.ResultType, browserResult.Error);
+                    if (browserResult.ResultType == BrowserResultType.UserCancel)
+                    {
+                        return new Result();
                     }
 
-                    await _secureStorage.SetAsync(AuthenticationStorageKeys.AccessTokenKey, result.AccessToken);
-                    await _secureStorage.SetAsync(AuthenticationStorageKeys.AccessTokenExpirationKey, result.AccessTokenExpiration.LocalDateTime.ToString());
-                    await _secureStorage.SetAsync(AuthenticationStorageKeys.RefreshTokenKey, result.RefreshToken);
-                    await _secureStorage.SetAsync(AuthenticationStorageKeys.IdentityTokenKey, result.IdentityToken);
-                    SetUserDetails(result.User.Claims);
-                    return new Result(true);
+                    return cashier && browserResult.Error?.Contains(ErrorSeparator) == true
+                        ? new Result(browserResult.Error.Split(new[] { ErrorSeparator }, StringSplitOptions.RemoveEmptyEntries))
+                        : new Result(false);
                 }
+
+                var result = await _oidcClient.ProcessResponseAsync(browserResult.Response, state);
+                if (result.IsError)
+                {
+                    _logger.LogWarning("Sign-in failed: {Error} {Description}", result.Error, result.ErrorDescription);
+                    return new Result(false);
+                }
+
+                await _secureStorage.SetAsync(AuthenticationStorageKeys.AccessTokenKey, result.AccessToken);
+                await _secureStorage.SetAsync(AuthenticationStorageKeys.AccessTokenExpirationKey, result.AccessTokenExpiration.LocalDateTime.ToString());
+                await _secureStorage.SetAsync(AuthenticationStorageKeys.RefreshTokenKey, result.RefreshToken);
+                await _secureStorage.SetAsync(AuthenticationStorageKeys.IdentityTokenKey, result.IdentityToken);
+                SetUserDetails(result.User.Claims);
+                return new Result(true);
             }
             catch (Exception e)
             {
