@@ -90,6 +90,8 @@ namespace AndroidHost
         /// <summary>Carries out one command line and returns the screen afterwards (with a line "! ..." when the command could not be done).</summary>
         public string Execute(string line)
         {
+            if (!_loop.IsCurrent)
+                _loop.MoveToCurrentThread();
             line = line?.Trim() ?? "";
             var space = line.IndexOf(' ');
             var command = (space < 0 ? line : line.Substring(0, space)).ToLowerInvariant();

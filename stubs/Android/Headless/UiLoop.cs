@@ -19,10 +19,17 @@ namespace HeadlessAndroid
 
         UiLoop(Thread thread) => Thread = thread;
 
+        /// <summary>The host drives the phone from another thread from now on (e.g. a test continued elsewhere).</summary>
+        public void MoveToCurrentThread()
+        {
+            Thread = Thread.CurrentThread;
+            SetSynchronizationContext(this);
+        }
+
         /// <summary>The loop of the running phone.</summary>
         public static UiLoop Main { get; private set; }
 
-        public Thread Thread { get; }
+        public Thread Thread { get; private set; }
 
         /// <summary>Raised on the loop after a batch of work has run (the platform refreshes the screen state).</summary>
         public event Action AfterWork;
