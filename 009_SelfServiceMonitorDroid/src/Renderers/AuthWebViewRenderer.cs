@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(SelfServiceMonitor.Controls.AuthWebView), typeof(SelfServiceMonitor.Droid.Renderers.AuthWebViewRenderer))]
 namespace SelfServiceMonitor.Droid.Renderers
 {
     /// <summary>
