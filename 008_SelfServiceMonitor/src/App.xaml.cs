@@ -5,12 +5,14 @@ using FreshMvvm;
 using IdentityModel.OidcClient;
 using Microsoft.ApplicationInsights.Extensibility;
 using Microsoft.Extensions.Logging;
+using Mobile.Xamarin.Infrastructure.AppColors;
 using Mobile.Xamarin.Interfaces;
 using Sentry.Extensibility;
 using SelfServiceMonitor.Fakes;
 using SelfServiceMonitor.Fakes.Clients;
 using SelfServiceMonitor.Infrastructure;
 using SelfServiceMonitor.Infrastructure.ApplicationProperties;
+using SelfServiceMonitor.Infrastructure.AppColors;
 using SelfServiceMonitor.Infrastructure.AppService;
 using SelfServiceMonitor.Infrastructure.AppState;
 using SelfServiceMonitor.Infrastructure.Authentication;
@@ -26,6 +28,7 @@ using SelfServiceMonitor.Resources;
 using SelfServiceMonitor.Services.AuthenticationService;
 using SelfServiceMonitor.Services.AuthenticationService.OidcClient;
 using SelfServiceMonitor.Services.AuthorizationService;
+using SelfServiceMonitor.Services.CacheService;
 using SelfServiceMonitor.Services.SaleHistoryService;
 using SelfServiceMonitor.Services.SurveillanceService;
 using SelfServiceMonitor.Services.SurvellianceService;
@@ -80,6 +83,8 @@ namespace SelfServiceMonitor
         public App(bool tests)
         {
             _tests = tests;
+            // The styles bind the palette, so it is set before they load.
+            AppColors.Instance = new DefaultAppTheme();
             InitializeComponent();
 
             RegisterServices();
@@ -203,6 +208,7 @@ namespace SelfServiceMonitor
                     container.Resolve<IPushNotificationHubClient>().Init().SafeFireAndForget();
                 }
 
+                container.Register<ICacheService, CacheService>();
                 new FreshNavigationContainer(FreshPageModelResolver.ResolvePageModel<LoginStoresPageModel>(), NavigationStacks.StoreSelectNavigationStack);
                 CreateMainAppStack();
                 return true;

@@ -42,6 +42,13 @@ namespace SelfServiceMonitor.Models
             }
         }
 
+        /// <summary>
+        /// Lanes of the group that wait for a control; refreshed by RefreshAwaitingControl.
+        /// </summary>
+        public int AwaitingControlCount { get; private set; }
+
+        public bool HasAwaitingControl => AwaitingControlCount > 0;
+
         public ImageSource FlagIcon { get; } = IconsFactory.CreateImageSource(IconsFactory.Flag, AppColors.Instance.IconRed);
 
         public PosUnitGroup(List<PosUnitRow> list, string key)
@@ -50,6 +57,22 @@ namespace SelfServiceMonitor.Models
             List = list;
             // Groups start open.
             Open = true;
+        }
+
+        /// <summary>
+        /// Tells bound lists that List changed in place.
+        /// </summary>
+        public void InvokeCollectionChanged()
+        {
+            CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            OnPropertyChanged(nameof(List));
+        }
+
+        public void RefreshAwaitingControl()
+        {
+            AwaitingControlCount = List.Count(p => p.Status == PosUnitStatus.AwaitingControl);
+            OnPropertyChanged(nameof(AwaitingControlCount));
+            OnPropertyChanged(nameof(HasAwaitingControl));
         }
 
         public IEnumerator<PosUnitRow> GetEnumerator()

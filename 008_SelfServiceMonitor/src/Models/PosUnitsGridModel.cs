@@ -118,10 +118,11 @@ namespace SelfServiceMonitor.Models
             _allPosUnits.Clear();
             // Building the groups and units touches bound collections, so it runs on the main
             // thread. The dictionary is cleared before that.
-            return MainThread.InvokeOnMainThreadAsync(() =>
+            return MainThread.InvokeOnMainThreadAsync(async () =>
             {
                 InitializePosUnits();
-                return FetchControlsFromCache();
+                await NamePosUnitsFromCache();
+                await FetchControlsFromCache();
             });
         }
         
@@ -131,6 +132,25 @@ namespace SelfServiceMonitor.Models
             _allPosUnits.Clear();
             InitializePosUnits();
             return FetchControlsFromCache();
+        }
+
+        /// <summary>
+        /// A store layout knows only lane numbers; the backend's register cache names them.
+        /// </summary>
+        private async Task NamePosUnitsFromCache()
+        {
+            if (!IsUsingStaticLayout || await _cacheService.GetRegistersFromCache() is not { } registers)
+            {
+                return;
+            }
+
+            foreach (var register in registers)
+            {
+                if (GetPosUnitRow(register.PosNumber) is { } posUnit && string.IsNullOrEmpty(posUnit.PosName))
+                {
+                    posUnit.PosName = register.PosName;
+                }
+            }
         }
 
         public async Task RefreshView()
@@ -523,7 +543,8 @@ namespace SelfServiceMonitor.Models
 
         private PosUnitGroup GetOrAddGroupForPosUnit(PosUnitRow posUnitRow)
         {
-            switch (ViewType)
+            // A store layout groups its lanes by area whatever the chosen view.
+            switch (IsUsingStaticLayout ? MonitorGroupViewType.Area : ViewType)
             {
                 case MonitorGroupViewType.Priority:
                 {

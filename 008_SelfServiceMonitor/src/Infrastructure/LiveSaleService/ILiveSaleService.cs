@@ -8,6 +8,11 @@ namespace SelfServiceMonitor.Infrastructure.LiveSaleService
     /// </summary>
     public interface ILiveSaleService
     {
+        /// <summary>
+        /// The lane whose sale is being watched, or null.
+        /// </summary>
+        SelfServiceMonitor.Models.PosUnitRow ObservedPosUnit { get; }
+
         Task StartViewingLiveSale();
         /// <summary>
         /// Stopping should pair with each start so the lane stops streaming.
