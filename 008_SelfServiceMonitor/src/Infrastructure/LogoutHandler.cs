@@ -3,6 +3,7 @@ using SelfServiceMonitor.Infrastructure.AppState;
 using SelfServiceMonitor.Infrastructure.NotificationService;
 using SelfServiceMonitor.Resources;
 using SelfServiceMonitor.Services.AuthenticationService;
+using SelfServiceMonitor.Services.SurveillanceService;
 using SelfServiceMonitor.Services.SurvellianceService;
 using System.Threading.Tasks;
 
@@ -20,7 +21,9 @@ namespace SelfServiceMonitor.Infrastructure
         {
             try
             {
-                await survellianceService.StopAsync();
+                // Nothing to stop before a store's main page has started monitoring.
+                if (!(survellianceService is ISurveillanceServiceClient client && client.IsDisconnected()))
+                    await survellianceService.StopAsync();
 
                 pushNotificationHubClient?.UnRegister();
 
