@@ -22,6 +22,8 @@ namespace AndroidHost
             data = Path.GetFullPath(data);
             // On Android the app's personal folder is its files folder.
             Environment.SetEnvironmentVariable("HOME", data);
+            // .NET gives the personal folder as HOME/Documents, and only once it exists (the app writes Fatal.log there).
+            Directory.CreateDirectory(Path.Combine(data, "Documents"));
 
             using var phone = new Phone(dataDirectory: data, tablet: tablet);
             Console.WriteLine(phone.Start());
