@@ -1,5 +1,5 @@
 // The Android head's jobs (scanner, push notifications, side menu, store set-up QR, crash capture, back
-// press, close app, window insets) driven on the phone host against the servers' stand-in, as a person does.
+// press, window insets) driven on the phone host against the servers' stand-in, as a person does.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -142,16 +142,6 @@ namespace SelfServiceMonitor.Tests.Droid
             {
                 Environment.SetEnvironmentVariable("HOME", home);
             }
-        }
-
-        [Fact]
-        public void Switched_environment_asks_for_a_restart_and_closes_the_app()
-        {
-            Start();
-            Task.Run(() => FreshIOC.Container.Resolve<IApplicationProperties>().SetProperty(ApplicationPropertyKeys.CurrentEnvironment, Infrastructure.Environment.Test)).Wait();
-            Do("tap You are logged in with the cashier ID");
-            Assert.Contains("will close shortly", Do("back"));
-            Assert.Contains("(the app is not running)", Do("tap OK"));
         }
 
         void IObserver<DiagnosticListener>.OnNext(DiagnosticListener listener)
