@@ -85,6 +85,8 @@ namespace SelfServiceMonitor.PageModels
             TappedPosUnitGroup = new Command(param => PosUnitsGrid?.TappedPosUnitGroup.Execute(param));
             TappedPosUnitRow = new Command(param => PosUnitsGrid?.TappedPosUnitRowCommand.Execute(param));
             CloseSideTabCommand = new Command(() => CurrentlyOpenLiveSale = null);
+            // A tapped push notification brings up the lane with that request.
+            appState.PushNotificationInfo.StateChangedEvent += (sender, pushed) => OpenPosUnit(PosUnitsGrid?.GetPosUnitRow(pushed.State?.CorrelationId));
             MessagingCenter.Subscribe<PosUnitRow>(this, SurveillanceControlActionsBuilder.ViewSaleMessage, posUnitRow =>
             {
                 CoreMethods.PopBottomSheetPageModel().SafeFireAndForget();
@@ -192,7 +194,8 @@ namespace SelfServiceMonitor.PageModels
                 _surveillanceService.AddResponseHandler(HandlerId, grid.ProcessSurveillanceMessage);
                 _surveillanceService.AddPosStatusHandler(HandlerId, grid.ProcessSurveillanceMessage);
                 _surveillanceService.AddReconnectedHandler(HandlerId, _ => grid.RefreshView());
-                _surveillanceService.ApplyDisconnectedHandler(HandlerId, _ => _surveillanceService.ShowSignalRNotConnectedError());
+                // A stop (logout) closes the connection without an error: no prompt then.
+                _surveillanceService.ApplyDisconnectedHandler(HandlerId, e => e == null ? Task.CompletedTask : _surveillanceService.ShowSignalRNotConnectedError());
                 await _surveillanceService.StartAsync();
             }
 

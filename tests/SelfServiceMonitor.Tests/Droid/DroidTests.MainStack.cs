@@ -1,0 +1,67 @@
+// The side menu, the store set-up QR code and push notifications, on the main app stack.
+using System.Collections.Generic;
+using System.Linq;
+using FreshMvvm;
+using SelfServiceMonitor.Infrastructure.AppState;
+using Xamarin.Forms;
+using Xunit;
+
+namespace SelfServiceMonitor.Tests.Droid
+{
+    public sealed partial class DroidTests
+    {
+        [Fact]
+        public void Push_registers_tags_the_store_shows_notifications_opens_the_request_and_unregisters()
+        {
+            SignedIn();
+            Do("wait 0.5");
+            var installation = WindowsAzure.Messaging.NotificationHubs.NotificationHub.InstallationId;
+            Assert.Single(Http("GET", "/api/NotificationHubAccess/connectionString 200"));
+            Assert.NotEmpty(Http("POST", $"/api/NotificationHubAccess/register/{installation} 200"));
+
+            Assert.StartsWith("! push not delivered: this installation has no tag Store-43", Do("push {\"title\":\"x\",\"tag\":\"Store-43\"}"));
+            var correlation = Lane("request 42 3 AgeVerification").Split("correlation ").Last().Trim();
+            Do("wait 1");
+            var push = "{\"title\":\"Age control\",\"body\":\"Register 3 needs an age check\",\"tag\":\"Store-42\",\"data\":{\"posUnit\":\"3\",\"corellationId\":\"" + correlation + "\"}}";
+            Assert.Contains("[notification] Age control: Register 3 needs an age check", Do("push " + push));
+
+            var sheet = Do("open-push " + correlation);
+            Assert.Equal(correlation, FreshIOC.Container.Resolve<IAppState>().PushNotificationInfo.Get().CorrelationId);
+            Assert.Contains("-- bottom sheet --\nSCO 3", sheet);
+
+            Do("back");
+            Do("tap Menu");
+            Assert.Contains("== LoginPage", Do("tap Logout"));
+            Assert.NotEmpty(Http("DELETE", $"/api/NotificationHubAccess/unregister/{installation} 200"));
+            Assert.StartsWith("! push not delivered", Do("push " + push));
+        }
+
+        [Fact]
+        public void Side_menu_shows_user_and_entries_and_the_store_qr_sets_up_another_phone()
+        {
+            SignedIn();
+            var menu = Do("tap Menu");
+            Assert.Contains("Mia Berg", menu);
+            Assert.Contains("[ Application settings ]", menu);
+            Assert.Contains("[ Setup Self-Service Monitor ]", menu);
+            Assert.Contains("[android] no app on this phone handles", Do("tap Application settings"));
+
+            var page = Do("tap Setup Self-Service Monitor");
+            Assert.Contains("== Setup Self-Service Monitor", page);
+            Assert.Contains("Harbour Street", page);
+            var qr = Application.Current.MainPage.Navigation.ModalStack.Last().LogicalChildren
+                .SelectMany(Descendants).OfType<ZXing.Net.Mobile.Forms.ZXingBarcodeImageView>().Single().BarcodeValue;
+            var code = Newtonsoft.Json.JsonConvert.DeserializeObject<SelfServiceMonitor.Models.Authentication.StoreQrCode>(qr);
+            Assert.Equal((42, "Harbour Street", "north"), (code.StoreInfo.StoreNo, code.StoreInfo.Name, code.TenantId));
+            Assert.Contains("== Self-Service Monitor", Do("back"));
+
+            // The QR code read on another phone sets that one up for the same store.
+            Start();
+            Do("tap You are logged in with the cashier ID");
+            Assert.Contains("Harbour Street", Do("scan " + qr));
+        }
+
+        private static IEnumerable<Element> Descendants(Element e) =>
+            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
+    }
+}
