@@ -61,7 +61,11 @@ namespace SelfServiceMonitor.Controls
             buttons.Add(new SurveillanceControlButton
             {
                 Text = AppResources.ForceControl,
-                Command = posUnitRow.ForceControl,
+                Command = new Command(() =>
+                {
+                    posUnitRow.ForceControl.Execute(null);
+                    Close(posUnitRow).SafeFireAndForget();
+                }),
                 BackgroundColor = AppColors.Instance.SecondaryButtonBackground,
                 TextColor = AppColors.Instance.SecondaryButtonText
             });
@@ -73,11 +77,21 @@ namespace SelfServiceMonitor.Controls
             return new SurveillanceControlButton
             {
                 Request = request,
-                Text = RequestStatusConverter.Convert(request.SurveillanceType),
+                Text = TypeText(request),
                 BackgroundColor = AppColors.Instance.Negative,
                 TextColor = AppColors.Instance.PrimaryButtonText,
                 Command = new Command(() => OpenControl(posUnitRow, request).SafeFireAndForget())
             };
+        }
+
+        /// <summary>
+        /// The kind of request as the grid names it; a kind without a name of its own shows the
+        /// lane's short message.
+        /// </summary>
+        private static string TypeText(SurveillanceRequest request)
+        {
+            var text = RequestStatusConverter.Convert(request.SurveillanceType);
+            return text == AppResources.Unknown ? request.ShortMessageText ?? request.MessageText ?? text : text;
         }
 
         private Task OpenControl(PosUnitRow posUnitRow, SurveillanceRequest request)
@@ -107,7 +121,7 @@ namespace SelfServiceMonitor.Controls
         {
             var control = new SurveillanceControlAction
             {
-                Header = $"{posUnitRow.PosName}: {RequestStatusConverter.Convert(request.SurveillanceType)}",
+                Header = $"{posUnitRow.PosName}: {TypeText(request)}",
                 MessageText = request.MessageText,
                 MemberNumber = posUnitRow.MemberNumber,
                 Items = ControlItems(request)
@@ -201,10 +215,6 @@ namespace SelfServiceMonitor.Controls
                     break;
                 case SurveillanceType.PaperNearEmpty:
                     yield return (AppResources.Refilled, Respond(new PaperNearEmptyResponse { PaperRefilled = true }));
-                    break;
-                case SurveillanceType.SaleFinishedInfo:
-                    yield return (AppResources.FullControl, Respond(new SaleFinishedInfoResponse { ForceControl = PosForceControlType.FullControl }));
-                    yield return (AppResources.Approve, Respond(new SaleFinishedInfoResponse { ForceControl = PosForceControlType.None }));
                     break;
             }
         }

@@ -10,6 +10,7 @@ using SelfServiceMonitor.Infrastructure;
 using SelfServiceMonitor.Infrastructure.AppState;
 using SelfServiceMonitor.Services.SaleHistoryService;
 using SelfServiceMonitor.Services.SurveillanceService;
+using SelfServiceMonitorBackend.Contracts.SalesHistoryApi;
 using SurveillanceService.Contract.Common;
 using SurveillanceService.Contract.Surveillance;
 using Xamarin.CommunityToolkit.ObjectModel;
@@ -46,6 +47,9 @@ namespace SelfServiceMonitor.Models
         private bool _isAlarmLogOpen;
         private SurveillanceControlAction _openControl;
         private SurveillanceRequest _openControlRequest;
+        private SurveillanceRequest _saleFinished;
+        private SaleHistory _saleHistory;
+        private bool _isSaleHistoryOffline;
 
         public PosUnitRow(SurveillancePosStatus posStatus, ISurveillanceServiceClient surveillanceService, ICustomPageModelCoreMethods coreMethods, ILoadingIndicatorService loadingIndicatorService, IAppState appState, ISaleHistoryService saleHistoryService)
             : this(posStatus.PosUnit, surveillanceService, coreMethods, loadingIndicatorService, appState, saleHistoryService)
@@ -150,6 +154,40 @@ namespace SelfServiceMonitor.Models
             set => SetProperty(ref _currentReceipt, value);
         }
 
+        /// <summary>
+        /// The lane's previous receipts (the last first) from the sales history, once loaded.
+        /// </summary>
+        public SaleHistory SaleHistory
+        {
+            get => _saleHistory;
+            private set => SetProperty(ref _saleHistory, value, onChanged: () => OnPropertyChanged(nameof(PreviousReceipts)));
+        }
+
+        public List<PosReceipt> PreviousReceipts => new[] { SaleHistory?.PreviousReceipt, SaleHistory?.OneBeforePreviousReceipt }.Where(r => r != null).ToList();
+
+        /// <summary>
+        /// True when the sales history was wanted while the app was offline.
+        /// </summary>
+        public bool IsSaleHistoryOffline
+        {
+            get => _isSaleHistoryOffline;
+            private set => SetProperty(ref _isSaleHistoryOffline, value);
+        }
+
+        /// <summary>
+        /// Fetches the lane's previous receipts when the store keeps a sales history.
+        /// </summary>
+        public async System.Threading.Tasks.Task LoadSaleHistory()
+        {
+            IsSaleHistoryOffline = _appState.IsOffline.Get();
+            if (IsSaleHistoryOffline || _appState.Configuration.Get()?.IsSaleHistoryEnabled != true)
+            {
+                return;
+            }
+
+            SaleHistory = await _saleHistoryService.GetCashRegisterHistory(StoreNumber, PosNumber) ?? SaleHistory;
+        }
+
         public DateTimeOffset DateReceivedLastAction { get; private set; }
 
         public DateTimeOffset DateReceivedLastMessage { get; private set; }
@@ -206,7 +244,7 @@ namespace SelfServiceMonitor.Models
         public bool HasRequests() => SurveillanceControls.Any(c => c.Request != null);
 
         public bool HasRequestWithMatchingCorrelationId(string correlationId)
-            => SurveillanceControls.Any(c => c.Request?.Header?.CorrelationId == correlationId);
+            => SurveillanceControls.Any(c => c.Request?.Header?.CorrelationId == correlationId) || _saleFinished?.Header?.CorrelationId == correlationId;
 
         public SurveillanceRequest GetFirstRequest() => SurveillanceControls.FirstOrDefault(c => c.Request != null)?.Request;
 
@@ -234,6 +272,7 @@ namespace SelfServiceMonitor.Models
                     SurveillanceRequestsInactive.Add(request);
                     break;
                 case SurveillanceType.SaleInactive:
+                case SurveillanceType.InactivityTimeout:
                     Status = PosUnitStatus.SaleInactive;
                     SurveillanceRequestsInactive.Add(request);
                     break;
@@ -247,15 +286,9 @@ namespace SelfServiceMonitor.Models
                     SaleTotal = finished.SaleTotal;
                     MemberNumber = finished.MemberNumber;
                     Status = PosUnitStatus.SaleFinished;
-                    // Only a finished sale that offers a control choice waits for an answer.
-                    if (finished.ShowControlOption)
-                    {
-                        AddControl(request, playSound);
-                    }
-                    else
-                    {
-                        SurveillanceRequestsInactive.Add(request);
-                    }
+                    // A finished sale that offers a control choice is answered by force control.
+                    _saleFinished = finished.ShowControlOption ? request : null;
+                    SurveillanceRequestsInactive.Add(request);
                     break;
                 default:
                     AddControl(request, playSound);
@@ -268,6 +301,13 @@ namespace SelfServiceMonitor.Models
         public void HandleResponseForRequest(SurveillanceResponse response)
         {
             DateReceivedLastMessage = DateTimeOffset.UtcNow;
+            if (_saleFinished != null && _saleFinished.Header?.CorrelationId == response.Header?.CorrelationId)
+            {
+                _saleFinished = null;
+                IsControlTrigger = response.DetailsAs<SaleFinishedInfoResponse>()?.ForceControl is PosForceControlType.FullControl or PosForceControlType.PartialControl;
+                return;
+            }
+
             var control = SurveillanceControls.FirstOrDefault(c => c.Request?.Header?.CorrelationId == response.Header?.CorrelationId);
             if (control == null)
             {
@@ -392,6 +432,7 @@ namespace SelfServiceMonitor.Models
 
             if (CartID != null)
             {
+                _saleFinished = null;
                 SurveillanceRequestsInactive.Clear();
                 IsControlTrigger = false;
                 if (Status is PosUnitStatus.SaleFinished or PosUnitStatus.SaleCancelled or PosUnitStatus.SaleInactive)
@@ -418,10 +459,17 @@ namespace SelfServiceMonitor.Models
         private PosUnit ToPosUnit() => new PosUnit { StoreNumber = StoreNumber, PosNumber = PosNumber, PosName = PosName, GroupName = GroupName };
 
         /// <summary>
-        /// Staff ask the lane for a control of the current sale.
+        /// Staff ask the lane for a control of the current sale; a finished sale that offers the
+        /// choice gets it as the answer to its sale-finished message.
         /// </summary>
         private async System.Threading.Tasks.Task SendForceControl()
         {
+            if (_saleFinished != null && _surveillanceService.IsConnected())
+            {
+                await _surveillanceService.SendResponse(new SaleFinishedInfoResponse { ForceControl = PosForceControlType.FullControl }, _saleFinished);
+                return;
+            }
+
             await _surveillanceService.SendRequest(new ForceControlRequest(), ToPosUnit(), CartID ?? string.Empty);
         }
     }
