@@ -215,6 +215,10 @@ namespace AndroidHost
                     if (ai.IsRunning)
                         Add(new ScreenNode { Text = "(loading)", Match = "loading", Element = ai, Depth = depth, Item = item });
                     return;
+                case ZXing.Net.Mobile.Forms.ZXingBarcodeImageView barcode:
+                    // The code's content, so a person can scan it on another phone.
+                    Add(new ScreenNode { Text = $"[{barcode.BarcodeFormat}: {barcode.BarcodeValue}]", Match = barcode.BarcodeValue, AutomationId = id, Element = barcode, Depth = depth, Item = item });
+                    return;
                 case WebView web:
                     var url = HeadlessForms.NativeWebView(web)?.Url ?? (web.Source as UrlWebViewSource)?.Url;
                     Add(new ScreenNode { Text = $"(web page {url})", Match = url, AutomationId = id, Element = web, Depth = depth, Item = item });

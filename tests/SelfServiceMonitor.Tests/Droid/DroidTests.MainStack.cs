@@ -1,9 +1,7 @@
 // The side menu, the store set-up QR code and push notifications, on the main app stack.
-using System.Collections.Generic;
 using System.Linq;
 using FreshMvvm;
 using SelfServiceMonitor.Infrastructure.AppState;
-using Xamarin.Forms;
 using Xunit;
 
 namespace SelfServiceMonitor.Tests.Droid
@@ -29,6 +27,12 @@ namespace SelfServiceMonitor.Tests.Droid
             Assert.Equal(correlation, FreshIOC.Container.Resolve<IAppState>().PushNotificationInfo.Get().CorrelationId);
             Assert.Contains("-- bottom sheet --\nSCO 3", sheet);
 
+            // With the screen off the system shows it; its tap brings the app back to the same lane.
+            Do("back");
+            Do("screen-off");
+            Assert.Contains("[notification] Age control", Do("push " + push));
+            Assert.Contains("-- bottom sheet --\nSCO 3", Do("open-push " + correlation));
+
             Do("back");
             Do("tap Menu");
             Assert.Contains("== LoginPage", Do("tap Logout"));
@@ -49,8 +53,7 @@ namespace SelfServiceMonitor.Tests.Droid
             var page = Do("tap Setup Self-Service Monitor");
             Assert.Contains("== Setup Self-Service Monitor", page);
             Assert.Contains("Harbour Street", page);
-            var qr = Application.Current.MainPage.Navigation.ModalStack.Last().LogicalChildren
-                .SelectMany(Descendants).OfType<ZXing.Net.Mobile.Forms.ZXingBarcodeImageView>().Single().BarcodeValue;
+            var qr = page.Split('\n').Single(l => l.StartsWith("[QR_CODE: ")).Substring(10).TrimEnd(']');
             var code = Newtonsoft.Json.JsonConvert.DeserializeObject<SelfServiceMonitor.Models.Authentication.StoreQrCode>(qr);
             Assert.Equal((42, "Harbour Street", "north"), (code.StoreInfo.StoreNo, code.StoreInfo.Name, code.TenantId));
             Assert.Contains("== Self-Service Monitor", Do("back"));
@@ -60,8 +63,5 @@ namespace SelfServiceMonitor.Tests.Droid
             Do("tap You are logged in with the cashier ID");
             Assert.Contains("Harbour Street", Do("scan " + qr));
         }
-
-        private static IEnumerable<Element> Descendants(Element e) =>
-            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Descendants));
     }
 }

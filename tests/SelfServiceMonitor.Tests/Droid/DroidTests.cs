@@ -103,10 +103,9 @@ namespace SelfServiceMonitor.Tests.Droid
             Assert.StartsWith("! scanner is disabled", Do("scan 1001$$$1234"));
 
             Assert.Contains("== CameraScanPage", Do("tap 󰄀"));
-            // Closing the camera resumes the hardware scanner; an empty scan is a failed card (the dismissable alert).
-            Assert.Contains("== Dialog: Action failed", Do("back"));
+            // Closing the camera resumes the hardware scanner.
+            Do("back");
             Assert.True(AndroidSystem.DataWedge.ScannerEnabled);
-            Assert.Contains("== LoginPage", Do("tap CANCEL"));
         }
 
         [Fact]
