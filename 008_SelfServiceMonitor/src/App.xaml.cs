@@ -198,16 +198,18 @@ namespace SelfServiceMonitor
                     container.Register<ISalesHistoryApiClient>(new SalesHistoryApiClient(httpClient));
                     container.Register<ISignalRAccessClient>(new SignalRAccessClient(httpClient));
                     container.Register<ISignalREndpointProvider, ApplicationSignalREndpointProvider>();
+                    // Built again, so that after a new sign-in it holds this sign-in's client.
+                    container.Register<IAuthorizationService, AuthorizationService>();
 
                     var surveillanceServiceClient = container.Resolve<SurvellianceServiceClient>();
                     container.Register<ISurvellianceServiceClient>(surveillanceServiceClient);
                     container.Register<ISurveillanceServiceClient>(surveillanceServiceClient);
 
-                    // The push hub registers through the signed-in backend client; the store tag
-                    // follows with the next "StoreChanged".
-                    container.Resolve<IPushNotificationHubClient>().Init().SafeFireAndForget();
+                    // The push hub registers through the signed-in backend client.
+                    InitializePushNotifications().SafeFireAndForget();
                 }
 
+                container.Register<ISaleHistoryService, SaleHistoryService>();
                 container.Register<ICacheService, CacheService>();
                 new FreshNavigationContainer(FreshPageModelResolver.ResolvePageModel<LoginStoresPageModel>(), NavigationStacks.StoreSelectNavigationStack);
                 CreateMainAppStack();
@@ -276,6 +278,20 @@ namespace SelfServiceMonitor
 
             AskForRestart(environment).SafeFireAndForget();
             return true;
+        }
+
+        /// <summary>
+        /// Starts the push hub; a store already chosen (store QR, stored sign-in) gets its tag as a
+        /// store picked from the list does, through "StoreChanged".
+        /// </summary>
+        private static async Task InitializePushNotifications()
+        {
+            await FreshIOC.Container.Resolve<IPushNotificationHubClient>().Init();
+            var store = FreshIOC.Container.Resolve<IAppState>().CurrentStore.Get();
+            if (store != null)
+            {
+                MessagingCenter.Send(Utils.Constants.App, CustomEvents.StoreChanged, store.StoreNo);
+            }
         }
 
         private static async Task AskForRestart(Environment environment)

@@ -106,6 +106,11 @@ namespace SelfServiceMonitor.Tests.Droid
             // Closing the camera resumes the hardware scanner.
             Do("back");
             Assert.True(AndroidSystem.DataWedge.ScannerEnabled);
+
+            // The card signs in; the store chosen by its QR code gets the push tag as a listed store does.
+            Assert.Contains("== Self-Service Monitor", Do("scan 1001$$$1234"));
+            Do("wait 0.5");
+            Assert.Contains("[notification] Age control", Do("push {\"title\":\"Age control\",\"tag\":\"Store-42\"}"));
         }
 
         [Fact]
