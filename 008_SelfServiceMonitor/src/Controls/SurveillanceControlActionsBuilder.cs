@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using AsyncAwaitBestPractices;
 using Mobile.Xamarin.FreshMvvm.CoreMethods;
+using Mobile.Xamarin.Infrastructure;
 using Mobile.Xamarin.Infrastructure.AppColors;
 using Mobile.Xamarin.Interfaces;
 using Mobile.Xamarin.Models;
@@ -43,6 +44,12 @@ namespace SelfServiceMonitor.Controls
             _coreMethods = coreMethods;
             _loadingIndicatorService = loadingIndicatorService;
         }
+
+        /// <summary>
+        /// The page shown on top hosts the answers (the lane's live view when it is open).
+        /// </summary>
+        private ICustomPageModelCoreMethods CoreMethods
+            => (Application.Current?.MainPage?.GetHandlerOnTop<Page>()?.BindingContext as Mobile.Xamarin.FreshMvvm.PageModels.BasePageModel)?.CoreMethods ?? _coreMethods;
 
         public ObservableRangeCollection<SurveillanceControlButton> CreateInitialControlActionsForPosUnit(PosUnitRow posUnitRow)
         {
@@ -105,7 +112,7 @@ namespace SelfServiceMonitor.Controls
 
             if (!Answers(posUnitRow, request).Any())
             {
-                return _coreMethods.PushBottomSheetPageModel<BottomSheetInfoPageModel>(pageModel =>
+                return CoreMethods.PushBottomSheetPageModel<BottomSheetInfoPageModel>(pageModel =>
                 {
                     pageModel.Header = control.Header;
                     pageModel.MessageText = control.MessageText;
@@ -114,7 +121,7 @@ namespace SelfServiceMonitor.Controls
                 });
             }
 
-            return _coreMethods.PushBottomSheetPageModel<BottomSheetControlActionPageModel>(pageModel => pageModel.SetControl(posUnitRow, request, control));
+            return CoreMethods.PushBottomSheetPageModel<BottomSheetControlActionPageModel>(pageModel => pageModel.SetControl(posUnitRow, request, control));
         }
 
         private SurveillanceControlAction CreateControlAction(PosUnitRow posUnitRow, SurveillanceRequest request)
@@ -167,7 +174,7 @@ namespace SelfServiceMonitor.Controls
                 case SurveillanceType.AgeVerification:
                     var age = request.DetailsAs<AgeVerificationRequest>();
                     yield return (AppResources.Approve, Respond(new AgeVerificationResponse { Confirmed = true, VerifiedAge = age.RequiredAge, AgeType = AgeType.AgeNoDoubtAccepted, AgeVerificationPerformedInfo = AppResources.Approve }));
-                    yield return (AppResources.BirthdayPlaceholder, () => _coreMethods.PushBottomSheetPageModel<BottomSheetInputDatePageModel>(pageModel => pageModel.SetAgeControl(age, verifiedAge => Answer(posUnitRow, request,
+                    yield return (AppResources.BirthdayPlaceholder, () => CoreMethods.PushBottomSheetPageModel<BottomSheetInputDatePageModel>(pageModel => pageModel.SetAgeControl(age, verifiedAge => Answer(posUnitRow, request,
                         new AgeVerificationResponse { Confirmed = true, VerifiedAge = verifiedAge, AgeType = AgeType.AgeNoDoubtAccepted, AgeVerificationPerformedInfo = AppResources.BirthdayPlaceholder }))));
                     yield return (AppResources.AgeControlNotApproved, Respond(new AgeVerificationResponse { Confirmed = false, AgeVerificationPerformedInfo = AppResources.AgeControlNotApprovedMessage }));
                     break;
@@ -251,9 +258,9 @@ namespace SelfServiceMonitor.Controls
         private async Task Close(PosUnitRow posUnitRow)
         {
             posUnitRow.ShowControl(null, null);
-            while (_coreMethods.BottomSheetNavigation.Stack.Count > 0)
+            while (CoreMethods.BottomSheetNavigation.Stack.Count > 0)
             {
-                await _coreMethods.PopBottomSheetPageModel();
+                await CoreMethods.PopBottomSheetPageModel();
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using AsyncAwaitBestPractices;
@@ -89,8 +90,21 @@ namespace SelfServiceMonitor.PageModels
             appState.PushNotificationInfo.StateChangedEvent += (sender, pushed) => OpenPosUnit(PosUnitsGrid?.GetPosUnitRow(pushed.State?.CorrelationId));
             MessagingCenter.Subscribe<PosUnitRow>(this, SurveillanceControlActionsBuilder.ViewSaleMessage, posUnitRow =>
             {
+                // Only a lane of this grid (a monitor of an earlier sign-in stays subscribed).
+                if (AllPosUnits?.Any(group => group.Contains(posUnitRow)) != true)
+                {
+                    return;
+                }
+
                 CoreMethods.PopBottomSheetPageModel().SafeFireAndForget();
-                CurrentlyOpenLiveSale = posUnitRow;
+                // A tablet held horizontally shows the sale in the side tab; otherwise its page opens.
+                if (DeviceInfo.Idiom == DeviceIdiom.Tablet && DeviceHelper.IsHorizontalOrientation)
+                {
+                    CurrentlyOpenLiveSale = posUnitRow;
+                    return;
+                }
+
+                CoreMethods.PushPageModel<CartLiveSalePageModel>(posUnitRow).SafeFireAndForget();
             });
             AskLogoutCommand = new FreshAwaitCommand(async (param, completion) =>
             {

@@ -1341,6 +1341,42 @@ namespace SelfServiceMonitor.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Return.
+        /// </summary>
+        public static string SalesView_Return {
+            get {
+                return ResourceManager.GetString("SalesView.Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Gift.
+        /// </summary>
+        public static string SalesView_Gift {
+            get {
+                return ResourceManager.GetString("SalesView.Gift", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Previous sales.
+        /// </summary>
+        public static string SalesView_History {
+            get {
+                return ResourceManager.GetString("SalesView.History", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Offline: previous sales cannot be fetched.
+        /// </summary>
+        public static string SalesView_HistoryOffline {
+            get {
+                return ResourceManager.GetString("SalesView.HistoryOffline", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Cashier ID required.
         /// </summary>
         public static string ScanCashierHeader {

@@ -18,6 +18,12 @@ public partial class CartLiveSaleView : ContentView
         typeof(CartLiveSaleView),
         defaultValue: null);
 
+    public List<Item> Items
+    {
+        get => (List<Item>)GetValue(ItemsProperty);
+        set => SetValue(ItemsProperty, value);
+    }
+
     private DataTemplate CreateCartItemTemplate()
     {
         // The factory runs once per realised cell, so every view and trigger below is created

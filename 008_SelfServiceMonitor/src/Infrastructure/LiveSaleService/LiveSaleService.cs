@@ -7,6 +7,7 @@ using SelfServiceMonitor.Services.SurvellianceService;
 using SurveillanceService.Contract.Surveillance;
 using System;
 using System.Threading.Tasks;
+using Xamarin.Forms;
 
 namespace SelfServiceMonitor.Infrastructure.LiveSaleService
 {
@@ -20,6 +21,15 @@ namespace SelfServiceMonitor.Infrastructure.LiveSaleService
         private ICustomPageModelCoreMethods _coreMethods;
 
         private PosUnitRow _posUnit { get; set; }
+        private bool _viewing;
+        private bool _handlersAdded;
+
+        /// <summary>
+        /// Called on the main thread when a status could not be read into a receipt.
+        /// </summary>
+        public Action<Exception> OnPosLogError { get; set; }
+
+        public PosUnitRow ObservedPosUnit => _viewing ? _posUnit : null;
         public LiveSaleService(ISurvellianceServiceClient surveillanceServiceClient, PosUnitRow posUnit, ICustomPageModelCoreMethods coreMethods)
         {
             _surveillanceServiceClient = surveillanceServiceClient;
@@ -29,6 +39,7 @@ namespace SelfServiceMonitor.Infrastructure.LiveSaleService
 
         public async Task StartViewingLiveSale()
         {
+            _viewing = true;
             await _surveillanceServiceClient.SendStartLiveSaleRequest(new SurveillanceService.Contract.Common.PosUnit
             {
                 PosNumber = _posUnit.PosNumber,
@@ -37,23 +48,34 @@ namespace SelfServiceMonitor.Infrastructure.LiveSaleService
                 StoreNumber = _posUnit.StoreNumber
             });
 
-            // Handlers are added on every start, and the stop call does not remove them.
+            // The client cannot remove handlers: they are added once, and do nothing once stopped.
+            if (_handlersAdded)
+                return;
+            _handlersAdded = true;
             _surveillanceServiceClient.AddPosStatusHandler((SurveillancePosStatus posStatus) =>
             {
-                UpdateReceipt(posStatus);
+                // Only this till's status is its receipt.
+                if (_viewing && posStatus.PosUnit?.PosNumber == _posUnit.PosNumber)
+                    Device.BeginInvokeOnMainThread(() => UpdateReceipt(posStatus));
             });
-            _surveillanceServiceClient.AddRequestHandler(async (SurveillanceRequest request) =>
+            _surveillanceServiceClient.AddRequestHandler((SurveillanceRequest request) =>
             {
                 // Only a timeout for this till's number closes the view. Requests for other tills
                 // are ignored.
-                if (request.PosUnit.PosNumber == _posUnit.PosNumber && request.SurveillanceType == SurveillanceType.InactivityTimeout)
-                    await _coreMethods.PopPageModel(false, true);
+                if (_viewing && request.PosUnit.PosNumber == _posUnit.PosNumber && request.SurveillanceType == SurveillanceType.InactivityTimeout)
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        if (_viewing)
+                            await _coreMethods.PopPageModel(false, true);
+                    });
+                return Task.CompletedTask;
             });
 
         }
 
         public async Task StopViewingLiveSale()
         {
+            _viewing = false;
             await _surveillanceServiceClient.SendStopLiveSaleRequest(new SurveillanceService.Contract.Common.PosUnit
             {
                 PosNumber = _posUnit.PosNumber,
@@ -66,8 +88,18 @@ namespace SelfServiceMonitor.Infrastructure.LiveSaleService
         private void UpdateReceipt(SurveillancePosStatus posStatus)
         {
             // A status without a sales log leaves the current receipt as it is.
+            // A log that cannot be read leaves it too, and is reported.
             if (posStatus.PosLog != null)
-                ParsePosLogAndSetReceipt(posStatus.PosLog);
+            {
+                try
+                {
+                    ParsePosLogAndSetReceipt(posStatus.PosLog);
+                }
+                catch (Exception e)
+                {
+                    OnPosLogError?.Invoke(e);
+                }
+            }
         }
 
         private void ParsePosLogAndSetReceipt(byte[] posStatusPosLog)

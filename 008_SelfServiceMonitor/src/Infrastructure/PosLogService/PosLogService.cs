@@ -71,7 +71,7 @@ namespace SelfServiceMonitor.Infrastructure.PosLogService
                         UnitPrice = article.UnitPrice,
                         Total = article.ExtendedAmountRounded,
                         SerialNumber = article.SerialNumber,
-                        TotalDiscountAmount = article.DiscountSubtotal,
+                        TotalDiscountAmount = article.Discount + article.DiscountSubtotal,
                         Note = article.LineNote,
                         IsReturn = article.Direction == Direction.Return,
                         IsGift = article.GiftReceiptInfo != null

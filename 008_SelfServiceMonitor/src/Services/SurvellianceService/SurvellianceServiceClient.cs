@@ -78,6 +78,7 @@ namespace SelfServiceMonitor.Services.SurvellianceService
             SurveillanceType.SaleFinishedInfo,
             SurveillanceType.SaleInformation,
             SurveillanceType.CurrentPaymentMethod,
+            SurveillanceType.InactivityTimeout,
         };
 
         #endregion
@@ -115,9 +116,11 @@ namespace SelfServiceMonitor.Services.SurvellianceService
                 // missed between start and join.
                 await _hubClient.JoinGroupAsync(SurveillanceSignalRHub.GetStoreSubscriptionGroupName(_storeNo));
                 await _hubClient.StartAsync();
+                _appState.IsOffline.Set(false);
             }
             catch
             {
+                _appState.IsOffline.Set(true);
                 await SignalRNotConnectedError();
             }
         }
@@ -154,8 +157,9 @@ namespace SelfServiceMonitor.Services.SurvellianceService
             AddRequestHandler(request => Task.WhenAll(_requestHandlers.Values.Select(handler => handler(request))));
             AddResponseHandler(response => { foreach (var handler in _responseHandlers.Values) handler(response); });
             AddPosStatusHandler(status => { foreach (var handler in _posStatusHandlers.Values) handler(status); });
-            _hubClient.AddReconnectedHandler(connectionId => Task.WhenAll(_reconnectedHandlers.Values.Select(handler => handler(connectionId))));
-            _hubClient.AddDisconnectedHandler(exception => Task.WhenAll(_disconnectedHandlers.Values.Select(handler => handler(exception))));
+            // Without the hub the app is offline.
+            _hubClient.AddReconnectedHandler(connectionId => { _appState.IsOffline.Set(false); return Task.WhenAll(_reconnectedHandlers.Values.Select(handler => handler(connectionId))); });
+            _hubClient.AddDisconnectedHandler(exception => { _appState.IsOffline.Set(true); return Task.WhenAll(_disconnectedHandlers.Values.Select(handler => handler(exception))); });
         }
 
         /// <summary>
