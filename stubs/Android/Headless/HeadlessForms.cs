@@ -49,6 +49,9 @@ namespace HeadlessAndroid
         {
             // Loaded now so that DependencyService finds its resource loader (merged XAML resource dictionaries).
             _ = typeof(Xamarin.Forms.Xaml.Extensions).Assembly;
+            // As in a new process, DependencyService looks through the loaded assemblies again
+            // (whatever ran before in this process may have made it look too early).
+            typeof(DependencyService).GetField("s_initialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)?.SetValue(null, false);
             Device.PlatformServices = new PlatformServices();
             Xamarin.Essentials.FileSystem.AppDataDirectory = AndroidSystem.DataDirectory;
             Device.Info = new ScreenInfo();
