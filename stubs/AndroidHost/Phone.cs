@@ -133,7 +133,10 @@ namespace AndroidHost
                         break;
                     case "tap": error = Tap(rest); break;
                     case "type": error = TypeText(rest); break;
-                    case "scan": error = AndroidSystem.DataWedge.Scan(rest); break;
+                    // An open camera scan page reads the barcode; otherwise the hardware scanner does.
+                    case "scan": error = ZXing.Net.Mobile.Forms.ZXingScannerView.ScanningViews.LastOrDefault() is { } camera
+                        ? (camera.RaiseScanResult(rest) ? null : "the camera does not read this format")
+                        : AndroidSystem.DataWedge.Scan(rest); break;
                     case "push": error = AndroidSystem.DeliverPush(rest); break;
                     case "open-push": error = AndroidSystem.OpenNotification(rest); break;
                     case "back": AndroidSystem.PressBack(); break;

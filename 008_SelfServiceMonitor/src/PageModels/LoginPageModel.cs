@@ -166,7 +166,10 @@ namespace SelfServiceMonitor.PageModels
 
             ScanCashierCard = new FreshAwaitCommand(async (param, obj) =>
                 {
-                    DecodeCashierCardAndLogIn(await CoreMethods.DisplayCameraScan(AppResources.ScanCashierHeader, AppResources.ScanCashierText));
+                    var barcode = await CoreMethods.DisplayCameraScan(AppResources.ScanCashierHeader, AppResources.ScanCashierText);
+                    // Closing the camera without a scan is not a failed card.
+                    if (barcode != null)
+                        DecodeCashierCardAndLogIn(barcode);
                     obj.SetResult(true);
                 });
         }

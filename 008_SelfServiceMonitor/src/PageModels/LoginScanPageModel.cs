@@ -59,7 +59,10 @@ namespace SelfServiceMonitor.PageModels
                 // null while the camera is showing.
                 _cameraScanning = true;
                 var result = await CoreMethods.DisplayCameraScan(AppResources.ScanStoreHeader, AppResources.ScanStoreText);
-                await UseScanResult(result);
+                _cameraScanning = false;
+                // Closing the camera without a scan leaves this page open for another try.
+                if (result != null)
+                    await UseScanResult(result);
                 obj.SetResult(true);
             });
 

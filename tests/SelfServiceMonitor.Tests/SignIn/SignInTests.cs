@@ -24,7 +24,6 @@ using SelfServiceMonitorBackend.Client.LoginApi;
 using SelfServiceMonitorBackend.Contracts.StoreApi;
 using Xamarin.Forms;
 using Xunit;
-using ZXing.Net.Mobile.Forms;
 
 namespace SelfServiceMonitor.Tests.SignIn
 {
@@ -108,10 +107,9 @@ namespace SelfServiceMonitor.Tests.SignIn
             Assert.Contains("== Dialog: Action failed", Do("scan no store here"));
             Assert.DoesNotContain("Cashier number", Do("tap Cancel"));
 
-            // The camera scan page hands the QR code it reads back to the scan page.
-            Do(CashierButton, "tap Scan");
-            Assert.True(ZXingScannerView.ScanningViews.Single().RaiseScanResult(StoreQr));
-            var login = Do("screen");
+            // The camera closed without a scan leaves the scan page open; a QR code it reads is used.
+            Assert.Contains("(LoginScanPage)", Do(CashierButton, "tap Scan", "tap Close"));
+            var login = Do("tap Scan", "scan " + StoreQr);
             Assert.Contains("Harbour Street", login);
             Assert.Contains("{ Cashier number:  }", login);
             Assert.Equal("north", Properties.GetProperty<string>(ApplicationPropertyKeys.TenantId));
@@ -134,7 +132,9 @@ namespace SelfServiceMonitor.Tests.SignIn
             Start();
             Do(CashierButton, "scan " + StoreQr);
             Assert.Contains("== Dialog: Action failed", Do("scan 1002"));
-            Assert.Contains("(SelfServiceMonitorPage)", Do("tap Cancel", "scan 1002$$$2580"));
+            // The card by camera (the field's camera button): closing it is no failed card.
+            Assert.Contains("{ Cashier number:  }", Do("tap Cancel", "tap \U000F0100", "tap Close"));
+            Assert.Contains("(SelfServiceMonitorPage)", Do("tap \U000F0100", "scan 1002$$$2580"));
         }
 
         [Fact]
@@ -147,11 +147,12 @@ namespace SelfServiceMonitor.Tests.SignIn
             Assert.Null(Stored(AuthenticationStorageKeys.IdentityTokenKey));
             Assert.False(FreshIOC.Container.Resolve<IAuthenticationService>().IsUserLoggedIn());
 
-            // The environment is switched while the app runs (the app has no page that writes it).
-            Do("tap Email");
+            // Signed in again; the environment is switched while the app runs (no page of the app
+            // writes it), so the login page asks for a restart when it appears.
+            Assert.Contains("(LoginStoresPage)", Do("tap Email"));
             Properties.SetProperty(ApplicationPropertyKeys.CurrentEnvironment, Infrastructure.Environment.Test).Wait();
             Assert.Contains("The application will close shortly", Do("back", "tap Yes"));
-            Do("tap Ok");
+            Do("tap Ok", "wait 1");
             Assert.True(AndroidSystem.AppKilled);
         }
 
