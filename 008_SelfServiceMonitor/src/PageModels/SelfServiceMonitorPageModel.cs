@@ -54,6 +54,8 @@ namespace SelfServiceMonitor.PageModels
         private readonly MainPageViewTypeSelector _viewTypeSelector = new MainPageViewTypeSelector();
         private PosUnitsGridModel _posUnitsGrid;
         private PosUnitRow _currentlyOpenLiveSale;
+        private LiveSaleService _sideTabLiveSale;
+        private readonly ISurvellianceServiceClient _survellianceServiceClient;
         private string _initials;
         private bool _started;
 
@@ -71,6 +73,7 @@ namespace SelfServiceMonitor.PageModels
             _properties = properties;
             _loggerFactory = loggerFactory;
             _configurationApiClient = configurationApiClient;
+            _survellianceServiceClient = survellianceServiceClient;
 
             _viewTypeSelector.MonitorGroupViewType = properties.GetProperty(ApplicationPropertyKeys.SelectedViewTypeMonitorView, MonitorGroupViewType.Priority);
             _viewTypeSelector.HorizontalViewType = properties.GetProperty(ApplicationPropertyKeys.SelectedHorizontalView, HorizontalViewType.TwoColumns);
@@ -151,7 +154,25 @@ namespace SelfServiceMonitor.PageModels
         public PosUnitRow CurrentlyOpenLiveSale
         {
             get => _currentlyOpenLiveSale;
-            set => SetProperty(ref _currentlyOpenLiveSale, value, onChanged: () => RaisePropertyChanged(nameof(ShouldShowLiveSale)));
+            set
+            {
+                if (!SetProperty(ref _currentlyOpenLiveSale, value, onChanged: () => RaisePropertyChanged(nameof(ShouldShowLiveSale))))
+                {
+                    return;
+                }
+
+                // The side tab's lane streams its sale while it is shown; its inactivity closes the tab.
+                _sideTabLiveSale?.StopViewingLiveSale().SafeFireAndForget();
+                _sideTabLiveSale = value == null ? null : new LiveSaleService(_survellianceServiceClient, value, CoreMethods)
+                {
+                    CloseView = () =>
+                    {
+                        CurrentlyOpenLiveSale = null;
+                        return Task.CompletedTask;
+                    }
+                };
+                _sideTabLiveSale?.StartViewingLiveSale().SafeFireAndForget();
+            }
         }
 
         public bool ShouldShowLiveSale => CurrentlyOpenLiveSale != null;

@@ -30,6 +30,11 @@ namespace SelfServiceMonitor.Infrastructure.LiveSaleService
         public Action<Exception> OnPosLogError { get; set; }
 
         public PosUnitRow ObservedPosUnit => _viewing ? _posUnit : null;
+
+        /// <summary>
+        /// Closes the view on the till's inactivity timeout; by default the page is popped.
+        /// </summary>
+        public Func<Task> CloseView { get; set; }
         public LiveSaleService(ISurvellianceServiceClient surveillanceServiceClient, PosUnitRow posUnit, ICustomPageModelCoreMethods coreMethods)
         {
             _surveillanceServiceClient = surveillanceServiceClient;
@@ -66,7 +71,7 @@ namespace SelfServiceMonitor.Infrastructure.LiveSaleService
                     Device.BeginInvokeOnMainThread(async () =>
                     {
                         if (_viewing)
-                            await _coreMethods.PopPageModel(false, true);
+                            await (CloseView?.Invoke() ?? _coreMethods.PopPageModel(false, true));
                     });
                 return Task.CompletedTask;
             });
