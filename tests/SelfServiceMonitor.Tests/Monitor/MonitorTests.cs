@@ -127,8 +127,10 @@ namespace SelfServiceMonitor.Tests.Monitor
             Assert.Contains("# Entrance (2)", screen);
             Assert.Contains("#4 SCO 4 | 0 pcs | Active", screen);
 
+            var buzzes = Xamarin.Essentials.Vibration.VibrateCount;
             Lane("request 42 2 AgeVerification");
             Assert.Contains("Age control", Tile(Until("Age control"), "SCO 2"));
+            Assert.True(Xamarin.Essentials.Vibration.VibrateCount > buzzes); // with the new-control sound
             Assert.Contains("[ Age control ]", _phone.Execute("tap SCO 2"));
             Assert.Contains("[ Age control not approved ]", _phone.Execute("tap Age control"));
             Assert.Contains("Please enter date", _phone.Execute("tap Date of birth..."));
@@ -221,6 +223,30 @@ namespace SelfServiceMonitor.Tests.Monitor
             for (var i = 0; i < 40 && forced == null; i++)
                 _phone.Execute("wait 0.25");
             Assert.Equal(2, forced?.PosUnit.PosNumber);
+        }
+
+        [Fact]
+        public void Tablet_side_tab_answers_forces_a_control_and_shows_the_alarm_log()
+        {
+            SignedIn(tablet: true);
+            _phone.Execute("rotate");
+            SurveillanceRequest forced = null;
+            OtherMonitor(r => forced ??= r.SurveillanceType == SurveillanceType.ForceControl ? r : null);
+            Lane("request 42 2 AlarmItem");
+            Until("Alarm item");
+
+            Assert.Contains("[ Alarm item ]", _phone.Execute("tap SCO 2"));
+            Assert.Contains("- Rain jacket | 1 item | 499.00", _phone.Execute("tap Alarm item"));
+            Until("#2 SCO 2 | 2 pcs | Active", "tap Alarm removed");
+            _phone.Execute("tap ForceControl");
+            for (var i = 0; i < 40 && forced == null; i++)
+                _phone.Execute("wait 0.25");
+            Assert.Equal(2, forced?.PosUnit.PosNumber);
+
+            // The log lists the answered alarm and the force control sent (a kind the app has no name for).
+            var log = Until("Alarm item SCO 2: alarm item", "tap AlarmLog").Split("Controls")[1];
+            Assert.Equal(2, log.Split('\n').Count(l => l.StartsWith("- ")));
+            Assert.DoesNotContain("SCO 2\n", _phone.Execute("tap CloseSideTab"));
         }
 
         [Fact]
