@@ -97,6 +97,10 @@ namespace SelfServiceMonitor.Tests.SignIn
 
             Assert.Contains("(SelfServiceMonitorPage)", Do("tap Harbour Street"));
             Assert.Equal(42, Properties.GetPropertyFromJson<StoreInfo>(ApplicationPropertyKeys.SelectedStore).StoreNo);
+
+            // The store's set-up QR code carries the signed-in user's tenant.
+            var storeQr = Task.Run(() => FreshIOC.Container.Resolve<IAuthenticationService>().GetStoreQrCode()).Result;
+            Assert.Equal(("north", 42), (storeQr.TenantId, storeQr.StoreInfo.StoreNo));
         }
 
         [Fact]
