@@ -177,6 +177,7 @@ namespace SelfServiceMonitor.Tests.SignIn
             Thread.Sleep(1500);
             Assert.ThrowsAny<Exception>(() => Task.Run(() => FreshIOC.Container.Resolve<IAuthorizationApiClient>().GetUserAccess()).Wait());
             Assert.Contains("== LoginPage", Do("screen"));
+            Assert.False(FreshIOC.Container.Resolve<IAuthenticationService>().IsUserLoggedIn());
         }
 
         private sealed class TestBackend : IAppConfiguration

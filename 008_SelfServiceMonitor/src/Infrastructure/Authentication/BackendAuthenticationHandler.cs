@@ -35,6 +35,8 @@ namespace SelfServiceMonitor.Infrastructure.Authentication
             // so the user is sent back to sign-in; the response is still returned to the caller.
             if (result.StatusCode == HttpStatusCode.Unauthorized)
             {
+                // Not kept for the next start either.
+                _secureStorageService.Remove("refresh_token");
                 ((App)App.Current).SwitchToLoginPage();
             }
             return result;
