@@ -140,12 +140,13 @@ namespace AndroidHost
                     case "push": error = AndroidSystem.DeliverPush(rest); break;
                     case "open-push": error = AndroidSystem.OpenNotification(rest); break;
                     case "back": AndroidSystem.PressBack(); break;
+                    case "pull": error = Pull(); break;
                     case "screen-off": AndroidSystem.ScreenOff(); break;
                     case "rotate": HeadlessForms.SetScreen(AndroidSystem.Tablet, !HeadlessForms.Landscape); break;
                     case "tablet": HeadlessForms.SetScreen(true, HeadlessForms.Landscape); break;
                     case "phone": HeadlessForms.SetScreen(false, HeadlessForms.Landscape); break;
                     default:
-                        error = $"unknown command '{command}' (screen, tap, type, scan, push, open-push, back, screen-off, rotate, tablet, phone, wait, quit)";
+                        error = $"unknown command '{command}' (screen, tap, type, scan, push, open-push, back, pull, screen-off, rotate, tablet, phone, wait, quit)";
                         break;
                 }
             }
@@ -177,6 +178,28 @@ namespace AndroidHost
             lines.AddRange(AndroidSystem.TakeMessages());
             lines.AddRange(AndroidSystem.Notifications.Lines.Select(n => "[notification] " + n));
             return string.Join("\n", lines);
+        }
+
+        /// <summary>The pull-down gesture on the page's refresh view: it turns refreshing on, which runs its command.</summary>
+        string Pull()
+        {
+            _screen.Read();
+            var refresh = Descendants(_screen.Page).OfType<RefreshView>().FirstOrDefault(r => r.IsVisible && r.IsEnabled);
+            if (refresh == null)
+                return "nothing to pull down";
+            refresh.IsRefreshing = false;
+            refresh.IsRefreshing = true;
+            return null;
+        }
+
+        static IEnumerable<Element> Descendants(Element element)
+        {
+            if (element == null)
+                yield break;
+            yield return element;
+            foreach (var child in ((IElementController)element).LogicalChildren)
+                foreach (var e in Descendants(child))
+                    yield return e;
         }
 
         string Tap(string target)
