@@ -247,6 +247,14 @@ namespace AndroidHost
                     if (cb.IsEnabled) cb.IsChecked = !cb.IsChecked;
                     return null;
             }
+            // A tapped word of a label: the span showing it, when the span takes taps.
+            if (node.Element is Label { FormattedText: { } formatted } label
+                && formatted.Spans.FirstOrDefault(s => s.GestureRecognizers.Count > 0 && string.Equals(s.Text?.Trim(), target, StringComparison.OrdinalIgnoreCase)) is { } span)
+            {
+                foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>())
+                    tap.SendTapped(label);
+                return null;
+            }
             // Anything else: the nearest tap gesture from the element up to its list item or page, else the list item itself.
             for (var e = node.Element as Element; e != null && !(e is Page); e = e.Parent)
             {

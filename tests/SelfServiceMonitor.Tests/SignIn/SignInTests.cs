@@ -128,6 +128,8 @@ namespace SelfServiceMonitor.Tests.SignIn
             Assert.Contains("Harbour Street", Do("screen"));
             Assert.IsType<LoginPageModel>(((NavigationPage)Application.Current.MainPage).RootPage.BindingContext);
             Assert.Null(Stored(AuthenticationStorageKeys.RefreshTokenKey));
+            // Its "email" link signs in by e-mail.
+            Assert.Contains("(LoginStoresPage)", Do("tap email"));
         }
 
         [Fact]
