@@ -72,6 +72,7 @@ namespace HeadlessAndroid
             Dialogs = new DialogList();
             Notifications = new NotificationTray();
             DataWedge = new DataWedge();
+            WindowsAzure.Messaging.NotificationHubs.NotificationHub.Reset();
             return loop;
         }
 

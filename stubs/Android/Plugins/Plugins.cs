@@ -132,6 +132,17 @@ namespace WindowsAzure.Messaging.NotificationHubs
             }
         }
 
+        /// <summary>A phone that boots has no hub running yet (its installation id is read again from the data folder).</summary>
+        internal static void Reset()
+        {
+            lock (Tags) Tags.Clear();
+            _saved = null;
+            _failed = null;
+            _installationId = null;
+            Listener = null;
+            Started = Enabled = false;
+        }
+
         public static void SetListener(INotificationListener listener) => Listener = listener;
 
         public static void SetInstallationSavedListener(IInstallationAdapterListener listener) => _saved = listener;

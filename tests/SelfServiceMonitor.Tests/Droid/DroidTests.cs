@@ -19,6 +19,7 @@ using SelfServiceMonitor.Infrastructure.ConfigurationService;
 using SelfServiceMonitor.PageModels;
 using SelfServiceMonitor.Services.AuthenticationService;
 using SelfServiceMonitor.Services.AuthenticationService.OidcClient;
+using SelfServiceMonitor.Services.SurvellianceService;
 using SelfServiceMonitorBackend.Client.LoginApi;
 using Mobile.Xamarin.Interfaces;
 using Xamarin.Forms;
@@ -47,6 +48,15 @@ namespace SelfServiceMonitor.Tests.Droid
 
         public async Task DisposeAsync()
         {
+            // The app's hub connection closes before its server goes, so no later phone hears of it.
+            try
+            {
+                await FreshIOC.Container.Resolve<ISurvellianceServiceClient>().StopAsync();
+            }
+            catch (Exception)
+            {
+                // Not signed in, or the hub was never started or is stopped already.
+            }
             _phone?.Dispose();
             _listening.Dispose();
             await _backend.DisposeAsync();
@@ -102,13 +112,12 @@ namespace SelfServiceMonitor.Tests.Droid
             Do("screen-off");
             Assert.StartsWith("! scanner is disabled", Do("scan 1001$$$1234"));
 
+            // The camera reads the card and closes, which resumes the hardware scanner.
             Assert.Contains("== CameraScanPage", Do("tap 󰄀"));
-            // Closing the camera resumes the hardware scanner.
-            Do("back");
+            Assert.Contains("== Self-Service Monitor", Do("scan 1001$$$1234"));
             Assert.True(AndroidSystem.DataWedge.ScannerEnabled);
 
-            // The card signs in; the store chosen by its QR code gets the push tag as a listed store does.
-            Assert.Contains("== Self-Service Monitor", Do("scan 1001$$$1234"));
+            // The store chosen by its QR code gets the push tag as a listed store does.
             Do("wait 0.5");
             Assert.Contains("[notification] Age control", Do("push {\"title\":\"Age control\",\"tag\":\"Store-42\"}"));
         }
