@@ -19,7 +19,6 @@ using SelfServiceMonitor.Infrastructure.SecureStorageService;
 using SelfServiceMonitor.PageModels;
 using SelfServiceMonitor.Services.AuthenticationService;
 using SelfServiceMonitor.Services.AuthenticationService.OidcClient;
-using SelfServiceMonitorBackend.Client.AuthorizationApi;
 using SelfServiceMonitorBackend.Client.LoginApi;
 using SelfServiceMonitorBackend.Contracts.StoreApi;
 using Xamarin.Forms;
@@ -173,12 +172,11 @@ namespace SelfServiceMonitor.Tests.SignIn
             Assert.NotEqual(firstRefreshToken, Stored(AuthenticationStorageKeys.RefreshTokenKey));
 
             // The session is ended at the sign-in service, so the next refresh is refused: the next
-            // backend call (here the one the store list makes) returns the app to the login page.
+            // backend call (the grid pulled to refresh) returns the app to the login page.
             using (var http = new HttpClient())
                 http.GetAsync(_url + "connect/endsession?id_token_hint=" + Stored(AuthenticationStorageKeys.IdentityTokenKey)).Wait();
             Thread.Sleep(1500);
-            Assert.ThrowsAny<Exception>(() => Task.Run(() => FreshIOC.Container.Resolve<IAuthorizationApiClient>().GetUserAccess()).Wait());
-            Assert.Contains("== LoginPage", Do("screen"));
+            Assert.Contains("== LoginPage", Do("pull"));
             Assert.False(FreshIOC.Container.Resolve<IAuthenticationService>().IsUserLoggedIn());
         }
 
