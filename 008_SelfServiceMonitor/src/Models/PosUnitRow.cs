@@ -179,7 +179,8 @@ namespace SelfServiceMonitor.Models
         /// </summary>
         public async System.Threading.Tasks.Task LoadSaleHistory()
         {
-            IsSaleHistoryOffline = _appState.IsOffline.Get();
+            // Without the hub (reconnecting or closed) the app is offline.
+            IsSaleHistoryOffline = _appState.IsOffline.Get() || !_surveillanceService.IsConnected();
             if (IsSaleHistoryOffline || _appState.Configuration.Get()?.IsSaleHistoryEnabled != true)
             {
                 return;

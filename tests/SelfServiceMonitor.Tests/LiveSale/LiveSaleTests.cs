@@ -53,9 +53,9 @@ namespace SelfServiceMonitor.Tests.LiveSale
         /// Signs in to store 42 as mia.berg with the stand-in's tokens, as the sign-in pages leave it,
         /// and shows the monitor.
         /// </summary>
-        private string SignedIn()
+        private string SignedIn(bool tablet = false)
         {
-            _phone = new Phone(dataDirectory: Path.Combine(Path.GetTempPath(), "livesale-tests-" + Guid.NewGuid()));
+            _phone = new Phone(dataDirectory: Path.Combine(Path.GetTempPath(), "livesale-tests-" + Guid.NewGuid()), tablet: tablet);
             Assert.Contains("== LoginPage", _phone.Start());
             var container = FreshIOC.Container;
             container.Register<IAppConfiguration>(new TestBackend(_url + "/"));
@@ -135,6 +135,20 @@ namespace SelfServiceMonitor.Tests.LiveSale
         }
 
         [Fact]
+        public void Side_tab_of_a_tablet_held_horizontally_follows_the_lane_until_it_goes_inactive()
+        {
+            SignedIn(tablet: true);
+            _phone.Execute("rotate");
+            _phone.Execute("tap SCO 1");
+            var screen = Lane("status 42 1 " + Data("lane1-return.xml"));
+            Assert.Contains("- -1pcs | Coffee 500 g | -59.90\nTotal\n317.30 NOK", screen);
+
+            screen = Lane("request 42 1 InactivityTimeout");
+            Assert.DoesNotContain("Coffee 500 g", screen);
+            Assert.Contains("\"start\":false", _published.ToString());
+        }
+
+        [Fact]
         public void Display_mode_is_remembered()
         {
             SignedIn();
@@ -172,9 +186,12 @@ namespace SelfServiceMonitor.Tests.LiveSale
             _phone.Execute("tap Ok");
             _phone.Execute("tap Close");
 
-            FreshIOC.Container.Resolve<IAppState>().IsOffline.Set(true);
+            // The servers go away: the hub is lost, the live view cannot start.
+            Task.Run(() => _backend.StopAsync()).Wait();
+            _phone.Execute("wait 1");
             _phone.Execute("tap SCO 2");
-            screen = _phone.Execute("tap View sale");
+            Assert.Contains("Not connected to SignalR", _phone.Execute("tap View sale"));
+            screen = _phone.Execute("tap CANCEL");
             Assert.Contains("Offline: previous sales cannot be fetched", screen);
             Assert.DoesNotContain("#57", screen);
         }
