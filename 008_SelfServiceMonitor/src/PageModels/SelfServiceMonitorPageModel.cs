@@ -55,6 +55,7 @@ namespace SelfServiceMonitor.PageModels
         private PosUnitsGridModel _posUnitsGrid;
         private PosUnitRow _currentlyOpenLiveSale;
         private LiveSaleService _sideTabLiveSale;
+        private PosUnitRow _liveSalePagePosUnit;
         private readonly ISurvellianceServiceClient _survellianceServiceClient;
         private string _initials;
         private bool _started;
@@ -107,6 +108,7 @@ namespace SelfServiceMonitor.PageModels
                     return;
                 }
 
+                _liveSalePagePosUnit = posUnitRow;
                 CoreMethods.PushPageModel<CartLiveSalePageModel>(posUnitRow).SafeFireAndForget();
             });
             AskLogoutCommand = new FreshAwaitCommand(async (param, completion) =>
@@ -177,7 +179,11 @@ namespace SelfServiceMonitor.PageModels
 
         public bool ShouldShowLiveSale => CurrentlyOpenLiveSale != null;
 
-        public PosUnitRow ObservedPosUnit => CurrentlyOpenLiveSale;
+        /// <summary>
+        /// The lane in the side tab, or the one whose live-view page is shown.
+        /// </summary>
+        public PosUnitRow ObservedPosUnit => CurrentlyOpenLiveSale
+            ?? (_appState.OpenPageModel.Get()?.OpenPageModel == Models.Enums.PageModel.LiveSalesView ? _liveSalePagePosUnit : null);
 
         public ImageSource CloseIcon { get; } = IconsFactory.CreateImageSource(IconsFactory.Close, AppColors.Instance.Icon);
 

@@ -17,6 +17,7 @@ using SelfServiceMonitor.Infrastructure.ConfigurationService;
 using SelfServiceMonitor.Infrastructure.PosLogService;
 using SelfServiceMonitor.Infrastructure.SecureStorageService;
 using SelfServiceMonitor.Models.Authentication;
+using SelfServiceMonitor.Services.SurvellianceService;
 using SelfServiceMonitorBackend.Contracts.StoreApi;
 using SurveillanceService.Contract.Common;
 using Xamarin.Forms;
@@ -44,6 +45,7 @@ namespace SelfServiceMonitor.Tests.LiveSale
 
         public async Task DisposeAsync()
         {
+            StopHub();
             _phone?.Dispose();
             await _backend.DisposeAsync();
             Console.SetOut(_console);
@@ -79,6 +81,19 @@ namespace SelfServiceMonitor.Tests.LiveSale
             Assert.True(((App)Application.Current).InitializeAuthenticatedContext());
             Application.Current.MainPage = (Page)container.Resolve<IFreshNavigationService>(NavigationStacks.MainAppStack);
             return _phone.Execute("screen");
+        }
+
+        /// <summary>The app's hub connection closes before its server goes, so no later phone hears of it.</summary>
+        private static void StopHub()
+        {
+            try
+            {
+                Task.Run(() => FreshIOC.Container.Resolve<ISurvellianceServiceClient>().StopAsync()).Wait();
+            }
+            catch (Exception)
+            {
+                // Not signed in, or stopped already.
+            }
         }
 
         private static string Data(string file) => Path.Combine(AppContext.BaseDirectory, "LiveSale", "Data", file);
@@ -186,11 +201,14 @@ namespace SelfServiceMonitor.Tests.LiveSale
             _phone.Execute("tap Ok");
             _phone.Execute("tap Close");
 
-            // The servers go away: the hub is lost, the live view cannot start.
-            Task.Run(() => _backend.StopAsync()).Wait();
-            _phone.Execute("wait 1");
+            // The hub is lost: the live view cannot start.
+            StopHub();
+            screen = _phone.Execute("screen");
+            if (screen.Contains("Not connected to SignalR"))
+                _phone.Execute("tap CANCEL");
             _phone.Execute("tap SCO 2");
-            Assert.Contains("Not connected to SignalR", _phone.Execute("tap View sale"));
+            screen = _phone.Execute("tap View sale");
+            Assert.True(screen.Contains("Not connected to SignalR"), screen);
             screen = _phone.Execute("tap CANCEL");
             Assert.Contains("Offline: previous sales cannot be fetched", screen);
             Assert.DoesNotContain("#57", screen);
