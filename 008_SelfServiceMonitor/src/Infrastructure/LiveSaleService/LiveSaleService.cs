@@ -35,6 +35,7 @@ namespace SelfServiceMonitor.Infrastructure.LiveSaleService
         /// Closes the view on the till's inactivity timeout; by default the page is popped.
         /// </summary>
         public Func<Task> CloseView { get; set; }
+
         public LiveSaleService(ISurvellianceServiceClient surveillanceServiceClient, PosUnitRow posUnit, ICustomPageModelCoreMethods coreMethods)
         {
             _surveillanceServiceClient = surveillanceServiceClient;
