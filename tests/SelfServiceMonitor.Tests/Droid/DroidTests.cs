@@ -176,15 +176,5 @@ namespace SelfServiceMonitor.Tests.Droid
         void IObserver<DiagnosticListener>.OnError(Exception error) { }
         void IObserver<KeyValuePair<string, object>>.OnCompleted() { }
         void IObserver<KeyValuePair<string, object>>.OnError(Exception error) { }
-
-        private sealed class TestBackend : IAppConfiguration
-        {
-            private readonly string _url;
-            private readonly AppConfiguration _settings = new AppConfiguration();
-
-            public TestBackend(string url) => _url = url;
-
-            public string this[string name] => name.EndsWith(":BackendUrl") ? _url : _settings[name];
-        }
     }
 }

@@ -45,7 +45,7 @@ namespace SelfServiceMonitor.Tests.LiveSale
 
         public async Task DisposeAsync()
         {
-            StopHub();
+            SignedInPhone.StopHub();
             _phone?.Dispose();
             await _backend.DisposeAsync();
             Console.SetOut(_console);
@@ -59,41 +59,8 @@ namespace SelfServiceMonitor.Tests.LiveSale
         {
             _phone = new Phone(dataDirectory: Path.Combine(Path.GetTempPath(), "livesale-tests-" + Guid.NewGuid()), tablet: tablet);
             Assert.Contains("== LoginPage", _phone.Start());
-            var container = FreshIOC.Container;
-            container.Register<IAppConfiguration>(new TestBackend(_url + "/"));
-            var oidc = new OidcClient(new OidcClientOptions
-            {
-                Authority = _url, ClientId = "SelfServiceMonitor", Scope = "openid profile email offline_access",
-                RedirectUri = "selfservicemonitor://logincallback", Browser = new FollowRedirects()
-            });
-            var login = Task.Run(() => oidc.LoginAsync(new LoginRequest())).Result;
-            Assert.False(login.IsError, login.Error);
-            container.Register(oidc);
-            var storage = container.Resolve<ISecureStorageService>();
-            Task.Run(async () =>
-            {
-                await storage.SetAsync("access_token", login.AccessToken);
-                await storage.SetAsync("refresh_token", login.RefreshToken);
-            }).Wait();
-            var appState = container.Resolve<IAppState>();
-            appState.UserDetails.Set(new UserDetails { FirstName = "Mia", LastName = "Berg", Username = "mia.berg@example.com" });
-            appState.CurrentStore.Set(new StoreInfo { StoreNo = 42, Name = "Harbour Street" });
-            Assert.True(((App)Application.Current).InitializeAuthenticatedContext());
-            Application.Current.MainPage = (Page)container.Resolve<IFreshNavigationService>(NavigationStacks.MainAppStack);
+            SignedInPhone.SignIn(_url);
             return _phone.Execute("screen");
-        }
-
-        /// <summary>The app's hub connection closes before its server goes, so no later phone hears of it.</summary>
-        private static void StopHub()
-        {
-            try
-            {
-                Task.Run(() => FreshIOC.Container.Resolve<ISurvellianceServiceClient>().StopAsync()).Wait();
-            }
-            catch (Exception)
-            {
-                // Not signed in, or stopped already.
-            }
         }
 
         private static string Data(string file) => Path.Combine(AppContext.BaseDirectory, "LiveSale", "Data", file);
@@ -202,7 +169,7 @@ namespace SelfServiceMonitor.Tests.LiveSale
             _phone.Execute("tap Close");
 
             // The hub is lost: the live view cannot start.
-            StopHub();
+            SignedInPhone.StopHub();
             screen = _phone.Execute("screen");
             if (screen.Contains("Not connected to SignalR"))
                 _phone.Execute("tap CANCEL");
@@ -224,29 +191,6 @@ namespace SelfServiceMonitor.Tests.LiveSale
             Assert.Equal(5.00m, receipt.Items[0].TotalDiscountAmount);
             Assert.True(receipt.Items[2].IsGift);
             Assert.Throws<System.Xml.XmlException>(() => PosLogService.PosLogToReceipt(File.ReadAllText(Data("not-a-poslog.txt"))));
-        }
-
-        private sealed class TestBackend : IAppConfiguration
-        {
-            private readonly string _url;
-            private readonly AppConfiguration _settings = new AppConfiguration();
-
-            public TestBackend(string url) => _url = url;
-
-            public string this[string index] => index.EndsWith(":BackendUrl") ? _url : _settings[index];
-        }
-
-        /// <summary>The e-mail user needs no password page: the browser only follows redirects.</summary>
-        private sealed class FollowRedirects : IBrowser
-        {
-            public async Task<BrowserResult> InvokeAsync(BrowserOptions options, CancellationToken cancellationToken = default)
-            {
-                using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-                var response = await http.GetAsync(options.StartUrl, cancellationToken);
-                while (response.Headers.Location is { } location && !location.ToString().StartsWith(options.EndUrl))
-                    response = await http.GetAsync(new Uri(response.RequestMessage.RequestUri, location), cancellationToken);
-                return new BrowserResult { ResultType = BrowserResultType.Success, Response = response.Headers.Location?.ToString() };
-            }
         }
     }
 }

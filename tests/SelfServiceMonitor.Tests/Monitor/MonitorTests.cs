@@ -45,6 +45,7 @@ namespace SelfServiceMonitor.Tests.Monitor
 
         public async Task DisposeAsync()
         {
+            SignedInPhone.StopHub();
             _phone?.Dispose();
             foreach (var other in _others)
                 await other.DisposeAsync();
@@ -61,28 +62,7 @@ namespace SelfServiceMonitor.Tests.Monitor
             var start = _phone.Start();
             Assert.True(HeadlessAndroid.AndroidSystem.CrashException == null, HeadlessAndroid.AndroidSystem.CrashException?.ToString());
             Assert.Contains("== LoginPage", start);
-            var container = FreshIOC.Container;
-            container.Register<IAppConfiguration>(new TestBackend(_url + "/"));
-            var oidc = new OidcClient(new OidcClientOptions
-            {
-                Authority = _url, ClientId = "SelfServiceMonitor", Scope = "openid profile email offline_access",
-                RedirectUri = "selfservicemonitor://logincallback", Browser = new FollowRedirects()
-            });
-            var login = Task.Run(() => oidc.LoginAsync(new LoginRequest())).Result;
-            Assert.False(login.IsError, login.Error);
-            _accessToken = login.AccessToken;
-            container.Register(oidc);
-            var storage = container.Resolve<ISecureStorageService>();
-            Task.Run(async () =>
-            {
-                await storage.SetAsync("access_token", login.AccessToken);
-                await storage.SetAsync("refresh_token", login.RefreshToken);
-            }).Wait();
-            var appState = container.Resolve<IAppState>();
-            appState.UserDetails.Set(new UserDetails { FirstName = "Mia", LastName = "Berg", Username = "mia.berg@example.com" });
-            appState.CurrentStore.Set(new StoreInfo { StoreNo = 42, Name = "Harbour Street" });
-            Assert.True(((App)Application.Current).InitializeAuthenticatedContext());
-            Application.Current.MainPage = (Page)container.Resolve<IFreshNavigationService>(NavigationStacks.MainAppStack);
+            _accessToken = SignedInPhone.SignIn(_url);
             return _phone.Execute("screen");
         }
 
@@ -261,29 +241,6 @@ namespace SelfServiceMonitor.Tests.Monitor
             var screen = _phone.Execute("tap Customer assisted");
             Assert.True(screen.Contains("Not connected to SignalR") && screen.Contains("[ RECONNECT ]"), screen);
             Assert.Contains("[ Customer assisted ]", _phone.Execute("tap CANCEL"));
-        }
-
-        private sealed class TestBackend : IAppConfiguration
-        {
-            private readonly string _url;
-            private readonly AppConfiguration _settings = new AppConfiguration();
-
-            public TestBackend(string url) => _url = url;
-
-            public string this[string index] => index.EndsWith(":BackendUrl") ? _url : _settings[index];
-        }
-
-        /// <summary>The e-mail user needs no password page: the browser only follows redirects.</summary>
-        private sealed class FollowRedirects : IBrowser
-        {
-            public async Task<BrowserResult> InvokeAsync(BrowserOptions options, CancellationToken cancellationToken = default)
-            {
-                using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
-                var response = await http.GetAsync(options.StartUrl, cancellationToken);
-                while (response.Headers.Location is { } location && !location.ToString().StartsWith(options.EndUrl))
-                    response = await http.GetAsync(new Uri(response.RequestMessage.RequestUri, location), cancellationToken);
-                return new BrowserResult { ResultType = BrowserResultType.Success, Response = response.Headers.Location?.ToString() };
-            }
         }
     }
 }

@@ -39,6 +39,7 @@ namespace SelfServiceMonitor.Tests.SignIn
 
         public async Task DisposeAsync()
         {
+            SignedInPhone.StopHub();
             _phone?.Dispose();
             if (_backend != null)
                 await _backend.DisposeAsync();
@@ -178,16 +179,6 @@ namespace SelfServiceMonitor.Tests.SignIn
             Thread.Sleep(1500);
             Assert.Contains("== LoginPage", Do("pull"));
             Assert.False(FreshIOC.Container.Resolve<IAuthenticationService>().IsUserLoggedIn());
-        }
-
-        private sealed class TestBackend : IAppConfiguration
-        {
-            private readonly string _url;
-            private readonly AppConfiguration _settings = new AppConfiguration();
-
-            public TestBackend(string url) => _url = url;
-
-            public string this[string index] => index.EndsWith(":BackendUrl") ? _url : _settings[index];
         }
     }
 }
