@@ -7,18 +7,12 @@ using System.Reflection;
 
 namespace FreshMvvm
 {
-    public interface IRegisterOptions
-    {
-        IRegisterOptions AsSingleton();
-        IRegisterOptions AsMultiInstance();
-    }
-
     public interface IFreshIOC
     {
-        IRegisterOptions Register<RegisterType, RegisterImplementation>()
+        void Register<RegisterType, RegisterImplementation>()
             where RegisterType : class where RegisterImplementation : class, RegisterType;
-        IRegisterOptions Register<RegisterType>(RegisterType instance) where RegisterType : class;
-        IRegisterOptions Register<RegisterType>(RegisterType instance, string name) where RegisterType : class;
+        void Register<RegisterType>(RegisterType instance) where RegisterType : class;
+        void Register<RegisterType>(RegisterType instance, string name) where RegisterType : class;
         ResolveType Resolve<ResolveType>() where ResolveType : class;
         ResolveType Resolve<ResolveType>(string name) where ResolveType : class;
         object Resolve(Type resolveType);
@@ -44,29 +38,27 @@ namespace FreshMvvm
     /// </summary>
     public class FreshTinyIOCBuiltIn : IFreshIOC
     {
-        private sealed class Registration : IRegisterOptions
+        private sealed class Registration
         {
             public Type ImplementationType;
             public object Instance;
             public bool Singleton;
-            public IRegisterOptions AsSingleton() { Singleton = true; return this; }
-            public IRegisterOptions AsMultiInstance() { Singleton = false; Instance = null; return this; }
         }
 
         private readonly object _sync = new object();
         private readonly Dictionary<(Type, string), Registration> _registrations = new Dictionary<(Type, string), Registration>();
 
-        public IRegisterOptions Register<RegisterType, RegisterImplementation>()
+        public void Register<RegisterType, RegisterImplementation>()
             where RegisterType : class where RegisterImplementation : class, RegisterType
         {
             var singleton = typeof(RegisterType).IsInterface || typeof(RegisterType).IsAbstract;
-            return Add(typeof(RegisterType), "", new Registration { ImplementationType = typeof(RegisterImplementation), Singleton = singleton });
+            Add(typeof(RegisterType), "", new Registration { ImplementationType = typeof(RegisterImplementation), Singleton = singleton });
         }
 
-        public IRegisterOptions Register<RegisterType>(RegisterType instance) where RegisterType : class
+        public void Register<RegisterType>(RegisterType instance) where RegisterType : class
             => Register(instance, "");
 
-        public IRegisterOptions Register<RegisterType>(RegisterType instance, string name) where RegisterType : class
+        public void Register<RegisterType>(RegisterType instance, string name) where RegisterType : class
             => Add(typeof(RegisterType), name, new Registration { Instance = instance, Singleton = true });
 
         public ResolveType Resolve<ResolveType>() where ResolveType : class => (ResolveType)Resolve(typeof(ResolveType), "");
@@ -83,11 +75,10 @@ namespace FreshMvvm
                 _registrations.Remove((typeof(RegisterType), name ?? ""));
         }
 
-        private Registration Add(Type type, string name, Registration registration)
+        private void Add(Type type, string name, Registration registration)
         {
             lock (_sync)
                 _registrations[(type, name ?? "")] = registration;
-            return registration;
         }
 
         private Registration Find(Type type, string name)

@@ -13,31 +13,10 @@ namespace Xamarin.Essentials
 
     public readonly record struct DisplayInfo(double Width, double Height, double Density, DisplayOrientation Orientation);
 
-    public class DisplayInfoChangedEventArgs : EventArgs
-    {
-        public DisplayInfoChangedEventArgs(DisplayInfo displayInfo) => DisplayInfo = displayInfo;
-
-        public DisplayInfo DisplayInfo { get; }
-    }
-
     public static class DeviceDisplay
     {
-        private static DisplayInfo _mainDisplayInfo = new DisplayInfo(1080, 1920, 3, DisplayOrientation.Portrait);
-
-        /// <summary>Set by the host (for example on rotation); a change raises MainDisplayInfoChanged.</summary>
-        public static DisplayInfo MainDisplayInfo
-        {
-            get => _mainDisplayInfo;
-            set
-            {
-                if (value == _mainDisplayInfo)
-                    return;
-                _mainDisplayInfo = value;
-                MainDisplayInfoChanged?.Invoke(null, new DisplayInfoChangedEventArgs(value));
-            }
-        }
-
-        public static event EventHandler<DisplayInfoChangedEventArgs> MainDisplayInfoChanged;
+        /// <summary>Set by the host (for example on rotation).</summary>
+        public static DisplayInfo MainDisplayInfo { get; set; } = new DisplayInfo(1080, 1920, 3, DisplayOrientation.Portrait);
     }
 
     public static class Vibration
