@@ -1,5 +1,4 @@
 using TALMEVIO.Http.Client.Rest;
-using SelfServiceMonitorBackend.Contracts.PosApi;
 using SurveillanceService.Contracts.PosApi;
 
 namespace SelfServiceMonitorBackend.Client.PosApi
