@@ -16,9 +16,11 @@ using Microsoft.AspNetCore.Builder;
 using SelfServiceMonitor.Infrastructure;
 using SelfServiceMonitor.Infrastructure.AppState;
 using SelfServiceMonitor.Infrastructure.ConfigurationService;
+using SelfServiceMonitor.Infrastructure.NotificationService;
 using SelfServiceMonitor.Infrastructure.SecureStorageService;
 using SelfServiceMonitor.Models.Authentication;
 using SelfServiceMonitor.PageModels;
+using SelfServiceMonitor.Services.SurvellianceService;
 using SurveillanceService.Client;
 using SurveillanceService.Contract.Surveillance;
 using SelfServiceMonitorBackend.Contracts.StoreApi;
@@ -227,6 +229,32 @@ namespace SelfServiceMonitor.Tests.Monitor
             var log = Until("Alarm item SCO 2: alarm item", "tap AlarmLog").Split("Controls")[1];
             Assert.Equal(2, log.Split('\n').Count(l => l.StartsWith("- ")));
             Assert.DoesNotContain("SCO 2\n", _phone.Execute("tap CloseSideTab"));
+        }
+
+        [Fact]
+        public void Test_request_sheet_sends_a_visual_control_and_without_the_hub_only_alerts()
+        {
+            SignedIn();
+            SurveillanceRequest visual = null;
+            OtherMonitor(r => visual ??= r.SurveillanceType == SurveillanceType.VisualControl ? r : null);
+            var page = (SelfServiceMonitorPageModel)((NavigationPage)((FlyoutPage)Application.Current.MainPage).Detail).CurrentPage.BindingContext;
+            var container = FreshIOC.Container;
+            Task ShowSheet() => Models.SurveillanceHelpers.ShowSurveillanceRequestSheet(container.Resolve<IAppState>(),
+                container.Resolve<ISurvellianceServiceClient>(), container.Resolve<INotificationService>(), page.CoreMethods);
+
+            ShowSheet();
+            var screen = _phone.Execute("wait 0.5");
+            Assert.True(screen.Contains("Test with surveillance requests") && screen.Contains("Send pos status message"), screen);
+            _phone.Execute("tap Send visual control request");
+            for (var i = 0; i < 40 && visual == null; i++)
+                _phone.Execute("wait 0.25");
+            Assert.Equal(42, visual?.PosUnit.StoreNumber);
+
+            _phone.Execute("back");
+            SignedInPhone.StopHub();
+            ShowSheet();
+            screen = _phone.Execute("wait 0.5");
+            Assert.True(screen.Contains("Surveillance service not available") && !screen.Contains("Send visual control request"), screen);
         }
 
         [Fact]

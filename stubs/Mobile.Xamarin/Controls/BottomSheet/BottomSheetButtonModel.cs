@@ -1,11 +1,13 @@
 // Stand-in for the UI library's BottomSheetButtonModel: one row of a bottom-sheet action list.
 using System.Windows.Input;
+using Mobile.Xamarin.Interfaces;
 using Mobile.Xamarin.Models;
 
 namespace Mobile.Xamarin.Controls.BottomSheet
 {
-    public class BottomSheetButtonModel : ButtonModel
+    public class BottomSheetButtonModel : ButtonModel, IIsBusy
     {
+        private bool _isBusy;
         private object _commandParameter;
         private string _textIcon;
         private string _textSecondary;
@@ -24,6 +26,9 @@ namespace Mobile.Xamarin.Controls.BottomSheet
         }
 
         public string TextSecondary { get => _textSecondary; set => SetProperty(ref _textSecondary, value); }
+
+        /// <summary>Shows the row's loading indicator.</summary>
+        public bool IsBusy { get => _isBusy; set => SetProperty(ref _isBusy, value); }
 
         public bool HasIcon => ImageSource != null || !string.IsNullOrEmpty(TextIcon);
 
