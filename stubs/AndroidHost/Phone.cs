@@ -25,11 +25,10 @@ namespace AndroidHost
         readonly ScreenReader _screen = new ScreenReader();
         UiLoop _loop;
 
-        /// <param name="activityType">The launcher activity (default: the app's MainActivity).</param>
         /// <param name="dataDirectory">The app's data folder (default: a folder under the temp folder).</param>
-        public Phone(Type activityType = null, string dataDirectory = null, bool tablet = false)
+        public Phone(string dataDirectory = null, bool tablet = false)
         {
-            _activityType = activityType ?? FindMainActivity();
+            _activityType = FindMainActivity();
             _dataDirectory = dataDirectory ?? Path.Combine(Path.GetTempPath(), "android-phone", _activityType.Assembly.GetName().Name);
             AndroidSystem.Tablet = tablet;
         }

@@ -1,11 +1,10 @@
 // Stand-in for the UI library's BottomSheetButtonModel: one row of a bottom-sheet action list.
 using System.Windows.Input;
-using Mobile.Xamarin.Interfaces;
 using Mobile.Xamarin.Models;
 
 namespace Mobile.Xamarin.Controls.BottomSheet
 {
-    public class BottomSheetButtonModel : ButtonModel, IIsBusy
+    public class BottomSheetButtonModel : ButtonModel
     {
         private bool _isBusy;
         private object _commandParameter;
