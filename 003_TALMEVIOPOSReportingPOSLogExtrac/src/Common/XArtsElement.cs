@@ -51,7 +51,7 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Common
         /// </summary>
         public XArtsElement Clone()
         {
-            return new XArtsElement(this.Name, new object[]
+            return new XArtsElement(true, this.Name.Namespace, this.Name, new object[]
             {
                 from a in this.Attributes()
                 where !a.IsNamespaceDeclaration
