@@ -36,13 +36,13 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine.Helper
                 return;
             }
 
-            ti.OriginalFaceAmount = ToDecimal(Extensions.TrimDecimals(tender.Element(Ns + "AmountBase_Tender").Element(Ns + "OriginalFaceAmount").Value));
-            ti.CurrencyCode = tender.Element(Ns + "AmountBase_Tender").Element(Ns + "CurrencyCode").Value;
-            ti.Amount = ToDecimal(Extensions.TrimDecimals(tender.Element(Ns + "AmountBase_Tender").Element(Ns + "Amount").Value));
-            ti.CurrencyUpdateDate = DateTime.Parse(tender.Element(Ns + "AmountBase_Tender").Element(Ns + "CurrencyUpdateDate").Value);
-            ti.CurrencyUpdateDateOffset = DateTimeOffsetParser.Parse(tender.Element(Ns + "AmountBase_Tender").Element(Ns + "CurrencyUpdateDate").Value);
-            ti.ExchangeRate = ToDecimal(Extensions.TrimDecimals(tender.Element(Ns + "AmountBase_Tender").Element(Ns + "ExchangeRate").Value));
-            ti.ServiceCharge = ToDecimal(Extensions.TrimDecimals(tender.Element(Ns + "AmountBase_Tender").Element(Ns + "ServiceCharge").Value));
+            ti.OriginalFaceAmount = ToDecimal(Extensions.TrimDecimals(tender.Element(Ns + "Amount_Tender").Element(Ns + "OriginalFaceAmount").Value));
+            ti.CurrencyCode = tender.Element(Ns + "Amount_Tender").Element(Ns + "CurrencyCode").Value;
+            ti.Amount = ToDecimal(Extensions.TrimDecimals(tender.Element(Ns + "Amount_Tender").Element(Ns + "Amount").Value));
+            ti.CurrencyUpdateDate = DateTime.Parse(tender.Element(Ns + "Amount_Tender").Element(Ns + "CurrencyUpdateDate").Value);
+            ti.CurrencyUpdateDateOffset = DateTimeOffsetParser.Parse(tender.Element(Ns + "Amount_Tender").Element(Ns + "CurrencyUpdateDate").Value);
+            ti.ExchangeRate = ToDecimal(Extensions.TrimDecimals(tender.Element(Ns + "Amount_Tender").Element(Ns + "ExchangeRate").Value));
+            ti.ServiceCharge = ToDecimal(Extensions.TrimDecimals(tender.Element(Ns + "Amount_Tender").Element(Ns + "ServiceCharge").Value));
 
             // Out tenders are stored as negative amounts, for example 25.00 out becomes -25.00.
             // Only OriginalFaceAmount is negated; Amount keeps its sign.
