@@ -71,6 +71,7 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
             decimal amount = ToDecimal(unitPriceElem.Element(Ns + "OriginalFaceAmount").Value.TrimDecimals());
 
             decimal articleQty = ai.Quantity;
+            decimal originalArticleQty = ai.Quantity;
 
             // Subtotal discounts are summed as amount times quantity. For example, 2.00 on a
             // quantity of 3 adds 6.00, and a missing quantity counts as 0. The total is later
@@ -223,7 +224,7 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
                         // copy, so they also reach records copied from ai later in this loop.
                         ProcessGroupInfo(ord, ai); // read campaignreference
 
-                        if (ord.Element(Ns + "Quantity_Discount").Attribute("Amount") != null)
+                        if (ord.Element(Ns + "Quantity_Discount") != null && safeExtract.ExtractElementOrAttribute(ord.Element(Ns + "Quantity_Discount"), "Amount") != null)
                         {
                             qty = ToDecimal(safeExtract.ExtractElementOrAttribute(ord.Element(Ns + "Quantity_Discount"), "Amount").TrimDecimals());
                         }
@@ -263,9 +264,9 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
                         string discType = ord.Attribute("Type").Value;
 
                         // An employee CustomerGroup discount is reported under its own type,
-                        // Personal. This assumes the Employee attribute exists for CustomerGroup
-                        // discounts.
-                        if (ord.Attribute("Type").Value == "CustomerGroup" && ord.Attribute("Employee").Value == "true")
+                        // Personal. A missing Employee attribute counts as a non-employee
+                        // discount.
+                        if (ord.Attribute("Type").Value == "CustomerGroup" && ord.Attribute("Employee")?.Value == "true")
                         {
                             discType = "Personal";
                         }
@@ -339,14 +340,14 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
                         ArticleInfo aiCopyDisc = CopyArticleToDiscountArticle(ai);
                         aiCopyDisc.DiscountType = discType;
                         // On ToRight the quantity is always made non-positive, and articleQty
-                        // flips sign on every such discount. It therefore alternates over
-                        // successive discounts, which changes the sign of the subtotal share
+                        // is the negated original article quantity. It therefore keeps one sign
+                        // over successive discounts, and so does the subtotal share
                         // computed below.
                         if (ai.Direction == CalculationDirection.ToRight)
                         {
                             aiCopyDisc.Discount = -singleDisc;
                             aiCopyDisc.Quantity = qty < decimal.Zero ? qty : -qty;
-                            articleQty = articleQty * -1;
+                            articleQty = originalArticleQty * -1;
                         }
                         else
                         {
