@@ -113,6 +113,7 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
                                         OperatorID = balanceInfo.OperatorID,
                                         RetailStoreID = balanceInfo.RetailStoreID,
                                         BalanceDate = balanceInfo.BalanceDate,
+                                        BalanceDateOffset = balanceInfo.BalanceDateOffset,
                                         ShiftId = balanceInfo.ShiftId,
                                         TenderType = balanceInfo.TenderType,
                                         TypeValue = e2.Attribute("TypeValue").Value,
