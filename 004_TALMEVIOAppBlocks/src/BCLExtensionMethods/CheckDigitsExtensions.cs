@@ -27,10 +27,7 @@ namespace TALMEVIO.AppBlocks.BCLExtensionMethods
 
                 if (i % 2 != 0)
                 {
-                    if ((t = t * 2) > 9)
-                    {
-                        t -= 9;
-                    }
+                    t = (2 * t) - (t / 5 * 9);
                 }
 
                 i++;

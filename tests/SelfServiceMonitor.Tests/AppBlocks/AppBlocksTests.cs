@@ -18,6 +18,8 @@ namespace SelfServiceMonitor.Tests.AppBlocks
             Assert.Equal(3, "7992739871".GetModulus10CheckDigit());
             Assert.True("79927398713".IsModulus10Valid());
             Assert.False("79927398710".IsModulus10Valid());
+            Assert.Equal(9, "AB12".GetModulus10CheckDigit());
+            Assert.True("AB129".IsModulus10Valid());
             Assert.Equal(1, "400638133393".GetEan13CheckDigit());
             Assert.Throws<ArgumentException>(() => "12#4".GetModulus10CheckDigit());
         }
