@@ -59,6 +59,9 @@ namespace TALMEVIO.AppBlocks.Logging
             if (_currentStreamWriter == null)
                 return;
 
+            if (_shipper != null)
+                LogLogShipperErrors();
+
             try
             {
                 _currentStreamWriter.Dispose();
@@ -70,9 +73,6 @@ namespace TALMEVIO.AppBlocks.Logging
             {
                 _currentStreamWriter = null;
             }
-
-            if (_shipper != null)
-                LogLogShipperErrors();
         }
 
         private void LogLogShipperErrors()
@@ -85,7 +85,9 @@ namespace TALMEVIO.AppBlocks.Logging
                 if (err.Time != _currentStreamWriterDate)
                     err.Time = TimeProvider.Current.Now.Date;
             }
-            Log(errs);
+            foreach (var err in errs)
+                _currentStreamWriter.WriteLine(err.ToString());
+            _currentStreamWriter.Flush();
         }
 
         public void AppendSetupInfo(System.Text.StringBuilder sb)
