@@ -376,6 +376,7 @@ namespace TALMEVIO.AppBlocks.Logging
             }
             try
             {
+                LogCurrentQueue();
                 _primaryLog.Dispose();
                 _secondaryLog.Dispose();
             }
