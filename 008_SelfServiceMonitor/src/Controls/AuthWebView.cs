@@ -150,7 +150,10 @@ namespace SelfServiceMonitor.Controls
 
             // Handlers are detached only after a result is set; a sign-in that never completes
             // keeps them attached.
-            await _tcs.Task;
+            using (cancellationToken.Register(OnCancel))
+            {
+                await _tcs.Task;
+            }
 
             Navigating -= NavigatingHandler;
             Navigated -= NodejsNavigatedMethod;
@@ -184,6 +187,8 @@ errors
 
         private void OnError(string error = null)
         {
+            if (_tcs.Task.IsCompleted) return;
+
             _browserResult = new BrowserResult
             {
                 ResultType = BrowserResultType.UnknownError,
@@ -197,6 +202,8 @@ errors
 
         private void OnCancel()
         {
+            if (_tcs.Task.IsCompleted) return;
+
             _browserResult = new BrowserResult { ResultType = BrowserResultType.UserCancel };
             _tcs.TrySetResult(true);
         }
