@@ -204,11 +204,13 @@ namespace SelfServiceMonitor.Controls
         {
             // The commands are assigned before InitializeComponent because these get-only
             // properties never raise a change. A binding made earlier than the assignment would
-            // keep a null command. ReturnCommand receives the control itself as its parameter.
+            // keep a null command. ReturnCommand receives ReturnCommandParameter, or the control
+            // itself when no parameter is set.
             ReturnCommandInternal = new Command(() =>
             {
-                if (ReturnCommand?.CanExecute(this) == true)
-                    ReturnCommand.Execute(this);
+                var parameter = ReturnCommandParameter ?? this;
+                if (ReturnCommand?.CanExecute(parameter) == true)
+                    ReturnCommand.Execute(parameter);
             });
             // The refocus is posted so that it runs after the Text reset has gone through the
             // binding.
