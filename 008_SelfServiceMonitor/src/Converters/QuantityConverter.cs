@@ -27,7 +27,7 @@ namespace SelfServiceMonitor.Converters
                 case Item item:
                 {
                     // parameter is supposed to be a string representation of a bool.
-                    if (bool.TryParse(parameter.ToString(), out var isImageView))
+                    if (bool.TryParse(parameter?.ToString(), out var isImageView))
                     {
                         // This writes back into the bound Item. A return with positive quantity 3
                         // is stored as -3. Repeated conversions keep it at -3, because only
