@@ -64,10 +64,9 @@ namespace SelfServiceMonitor.Helpers.CollectionHelper
 
         public static IEnumerable<T> LockWhere<T>(this ICollection<T> list, Func<T, bool> func)
         {
-            // Where is deferred, so the lock covers only building the query; the predicate runs
-            // later, outside the lock.
+            // Where is materialized inside the lock, so the predicate runs while the lock is held.
             lock (list)
-                return list.Where(func);
+                return list.Where(func).ToList();
         }
 
         /// <summary>
