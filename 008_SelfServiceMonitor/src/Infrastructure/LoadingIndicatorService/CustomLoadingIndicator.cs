@@ -1,11 +1,12 @@
 using Mobile.Xamarin.Interfaces;
+using System.Collections.Generic;
 using System.Threading;
 
 namespace SelfServiceMonitor.Infrastructure.LoadingIndicatorService
 {
     /// <summary>
-    /// Marks a custom busy target as busy. A static count shared by all instances means only the
-    /// last disposal clears it.
+    /// Marks a custom busy target as busy. A static count kept per target means only the
+    /// last disposal for that target clears it.
     /// </summary>
     public class CustomLoadingIndicator : LoadingIndicator
     {
@@ -13,6 +14,7 @@ namespace SelfServiceMonitor.Infrastructure.LoadingIndicatorService
 
         private static int _loadersCount;
         private static readonly object _syncObj;
+        private static readonly Dictionary<IIsBusy, int> _targetCounts = new Dictionary<IIsBusy, int>();
         static CustomLoadingIndicator()
         {
             _syncObj = new object();
@@ -24,6 +26,12 @@ namespace SelfServiceMonitor.Infrastructure.LoadingIndicatorService
             _customLoader = customLoader;
 
             Interlocked.Increment(ref _loadersCount);
+            lock (_syncObj)
+            {
+                int targetCount;
+                _targetCounts.TryGetValue(_customLoader, out targetCount);
+                _targetCounts[_customLoader] = targetCount + 1;
+            }
             _customLoader.IsBusy = true;
         }
 
@@ -31,9 +39,16 @@ namespace SelfServiceMonitor.Infrastructure.LoadingIndicatorService
         {
             lock (_syncObj)
             {
-                // The count is shared, so the loader disposed last clears IsBusy on its own
-                // target, which may not be the one set busy first.
-                bool lastLoaderDisposed = Interlocked.Decrement(ref _loadersCount) == 0;
+                // The count is kept per target, so the loader disposed last for a target
+                // clears IsBusy on that target.
+                Interlocked.Decrement(ref _loadersCount);
+                int targetCount;
+                _targetCounts.TryGetValue(_customLoader, out targetCount);
+                bool lastLoaderDisposed = targetCount == 1;
+                if (lastLoaderDisposed)
+                    _targetCounts.Remove(_customLoader);
+                else if (targetCount > 1)
+                    _targetCounts[_customLoader] = targetCount - 1;
                 if (lastLoaderDisposed)
                     _customLoader.IsBusy = false;
 
