@@ -79,9 +79,8 @@ namespace SelfServiceMonitor.Models
 
         private void Toggle()
         {
-            // Writes the field directly, so no change notification is raised for Checked on a tap.
-            _checked = !_checked;
-            ImageSource = _checked ? _checkedImageSource : _unCheckedImageSource;
+            // Goes through the property, so a change notification is raised for Checked on a tap.
+            Checked = !_checked;
         }
     }
 }
