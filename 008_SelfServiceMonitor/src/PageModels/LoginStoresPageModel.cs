@@ -124,7 +124,7 @@ namespace SelfServiceMonitor.PageModels
         var isNum = int.TryParse(SearchText, out var storeNo);
 
         var storename = SearchText ?? string.Empty;
-        Stores.ReplaceRange(_stores.Where(s => isNum ? s.StoreNo == storeNo : s.Name.Contains(storename, StringComparison.InvariantCultureIgnoreCase)));
+        Stores.ReplaceRange((_stores ?? Enumerable.Empty<StoreInfo>()).Where(s => isNum ? s.StoreNo == storeNo : s.Name.Contains(storename, StringComparison.InvariantCultureIgnoreCase)));
         obj.SetResult(true);
       });
 
