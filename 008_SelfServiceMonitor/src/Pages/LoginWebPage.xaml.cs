@@ -27,8 +27,7 @@ namespace SelfServiceMonitor.Pages
 
         /// <summary>
         /// IBrowser hook for OidcClient: shows this popup, runs the login in the embedded web view,
-        /// then closes it. If LogIn throws or is cancelled, the pop never runs and the popup stays
-        /// open.
+        /// then closes it. The popup is closed even if LogIn throws or is cancelled.
         /// </summary>
         public async Task<BrowserResult> InvokeAsync(BrowserOptions options, CancellationToken cancellationToken = default)
         {
@@ -39,14 +38,19 @@ namespace SelfServiceMonitor.Pages
                 await PopupNavigationService.Instance.PushAsync(this, true);
             });
 
-            var result = await webView.LogIn(options, _cashierNo, _pin, cancellationToken);
-
-            await Device.InvokeOnMainThreadAsync(async () =>
+            try
             {
-                await PopupNavigationService.Instance.PopAsync(true);
-            });
+                var result = await webView.LogIn(options, _cashierNo, _pin, cancellationToken);
 
-            return result;
+                return result;
+            }
+            finally
+            {
+                await Device.InvokeOnMainThreadAsync(async () =>
+                {
+                    await PopupNavigationService.Instance.PopAsync(true);
+                });
+            }
         }
     }
 }
