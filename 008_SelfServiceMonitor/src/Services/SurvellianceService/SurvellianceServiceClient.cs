@@ -597,9 +597,26 @@ namespace SelfServiceMonitor.Services.SurvellianceService
             PlaySounds.VibrateAndPlaySound(PlaySounds.SoundType.Error);
             if (response)
             {
-                // This builds a new hub client without disposing the old one, and handlers added
-                // to the old client are not carried over.
-                await this.StartAsync();
+                // An existing hub client is restarted so that the handlers added to it are kept;
+                // a new one is built only when none exists yet.
+                if (_hubClient == null)
+                {
+                    await this.StartAsync();
+                }
+                else
+                {
+                    try
+                    {
+                        await _hubClient.JoinGroupAsync(SurveillanceSignalRHub.GetStoreSubscriptionGroupName(_storeNo));
+                        await _hubClient.StartAsync();
+                        _appState.IsOffline.Set(false);
+                    }
+                    catch
+                    {
+                        _appState.IsOffline.Set(true);
+                        await SignalRNotConnectedError();
+                    }
+                }
             }
             return response;
         }
