@@ -175,6 +175,11 @@ namespace SelfServiceMonitor.Droid
             ConfigureWindowInsets();
             LoadApplication(new App(false));
             ApplyWindowInsets();
+
+            if (Intent != null && Intent.Action == Constants.entryPointAction && Intent.GetStringExtra("collapse_key") == Constants.packageName)
+            {
+                SetPushNotificationInfoFromIntent(Intent);
+            }
         }
 
         #endregion
@@ -443,7 +448,7 @@ namespace SelfServiceMonitor.Droid
             } 
             else if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
-                Window.DecorView.SystemUiVisibility = (StatusBarVisibility)(SystemUiFlags.LayoutFullscreen | SystemUiFlags.LayoutHideNavigation | SystemUiFlags.LayoutStable);
+                Window.DecorView.SystemUiVisibility |= (StatusBarVisibility)(SystemUiFlags.LayoutFullscreen | SystemUiFlags.LayoutHideNavigation | SystemUiFlags.LayoutStable);
             }
         }
 
