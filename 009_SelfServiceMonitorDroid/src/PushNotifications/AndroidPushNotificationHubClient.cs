@@ -38,8 +38,14 @@ namespace SelfServiceMonitor.Droid.PushNotifications
                     // The semaphore serializes start-up with the store-change handler so tags are
                     // never changed mid-start.
                     await _semaphore.WaitAsync();
-                    InitNotifications(app, connectionString);
-                    _semaphore.Release();
+                    try
+                    {
+                        InitNotifications(app, connectionString);
+                    }
+                    finally
+                    {
+                        _semaphore.Release();
+                    }
                 }
             }
             catch (Java.Lang.Exception ex)
