@@ -47,9 +47,9 @@ namespace SelfServiceMonitor.Droid.Renderers
 
         public override void OnReceivedError(Android.Webkit.WebView view, IWebResourceRequest request, WebResourceError error)
         {
-            // Redirects a failed load to the login callback with an error flag, unless the failing
+            // Redirects a failed main-frame load to the login callback with an error flag, unless the failing
             // URL is already on the app scheme, which would otherwise loop.
-            if (view.Url?.StartsWith("selfservicemonitor") == false)
+            if (request.IsForMainFrame && request.Url?.ToString()?.StartsWith("selfservicemonitor") == false)
             {
                 view.LoadUrl("selfservicemonitor://logincallback?error");
             }
