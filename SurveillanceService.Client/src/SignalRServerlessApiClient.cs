@@ -220,8 +220,8 @@ public class SignalRServerlessApiClient : ISignalRServerlessApiClient
     private Task<string> GetAccessToken(Uri uri)
     {
         string url = uri.ToString();
-        var accessToken = _urlSpecificAccessTokens.GetOrAdd(url, _ => new CachedAccessTokenProvider(url, _endpointProvider, _logger));
-        return accessToken.GetToken();
+        var tokenProvider = _urlSpecificAccessTokens.GetOrAdd(url, _ => new CachedAccessTokenProvider(url, _endpointProvider, _logger));
+        return tokenProvider.GetToken();
     }
 
     private static HttpRequestMessage CreateHttpRequestMessageWithEmptyJsonContent(HttpMethod httpMethod, Uri uri, string accessToken)

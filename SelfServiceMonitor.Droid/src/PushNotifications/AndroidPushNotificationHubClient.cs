@@ -160,9 +160,9 @@ namespace SelfServiceMonitor.Droid.PushNotifications
                 {
                     IDictionary<SurveillanceType, NotificationTemplateDetails>
                         templatesExpectedByAppBackend = PushNotificationTemplateBuilder.GetNotificationTemplateDetails();
-                    var surveillanceClient =
+                    var notificationHubAccessApiClient =
                         FreshMvvm.FreshIOC.Container.Resolve<INotificationHubAccessApiClient>();
-                    await surveillanceClient.RegisterDevice(installation.InstallationId,
+                    await notificationHubAccessApiClient.RegisterDevice(installation.InstallationId,
                         templatesExpectedByAppBackend);
                 }
             }

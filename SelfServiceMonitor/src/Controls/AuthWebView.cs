@@ -77,11 +77,11 @@ namespace SelfServiceMonitor.Controls
                 }
             }
 
-            Navigated += NodejsNavigatedMethod;
+            Navigated += NavigatedHandler;
 
             Source = new UrlWebViewSource { Url = _options.StartUrl };
 
-            async void NodejsNavigatedMethod(object sender, WebNavigatedEventArgs e)
+            async void NavigatedHandler(object sender, WebNavigatedEventArgs e)
             {
                 try
                 {
@@ -156,7 +156,7 @@ namespace SelfServiceMonitor.Controls
             }
 
             Navigating -= NavigatingHandler;
-            Navigated -= NodejsNavigatedMethod;
+            Navigated -= NavigatedHandler;
 
             return _browserResult;
         }

@@ -44,13 +44,13 @@ namespace SelfServiceMonitor.Converters
                     return LocalizedQuantityAndUnitOfMeasure(cartItemQuantity);
                 // ItemQuantity is copied into a CartItemQuantity so that it shares the same
                 // formatting overload.
-                case ItemQuantity query:
+                case ItemQuantity itemQuantity:
                 {
                         // The copy carries only Quantity and UnitOfMeasure.
                         var cartItemQuantity = new CartItemQuantity
                         {
-                            Quantity = query.Quantity,
-                            UnitOfMeasure = query.UnitOfMeasure
+                            Quantity = itemQuantity.Quantity,
+                            UnitOfMeasure = itemQuantity.UnitOfMeasure
                         };
                         return LocalizedQuantityAndUnitOfMeasure(cartItemQuantity);
                 }

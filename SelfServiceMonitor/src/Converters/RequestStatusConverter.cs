@@ -21,13 +21,13 @@ namespace SelfServiceMonitor.Converters
                 return "";
             }
 
-            if (value is PosUnitRow request)
+            if (value is PosUnitRow posUnitRow)
             {
-                if (!request.HasRequests())
+                if (!posUnitRow.HasRequests())
                 {
                     // AwaitingControl, ReceivingAssistance and InformationOnly fall through to the
                     // Active text.
-                    switch (request.Status)
+                    switch (posUnitRow.Status)
                     {
                         case PosUnitStatus.Active:
                             return AppResources.Active;
@@ -45,16 +45,16 @@ namespace SelfServiceMonitor.Converters
                 // With more than three controls, the text is a count reduced by two. For example,
                 // 5 controls give "3 controls". Up to three controls show only the first request's
                 // type.
-                if (request.HasRequests() && request.SurveillanceControls.Count() > 3)
+                if (posUnitRow.HasRequests() && posUnitRow.SurveillanceControls.Count() > 3)
                 {
-                    return (request.SurveillanceControls.Count() - 2) + " " +
+                    return (posUnitRow.SurveillanceControls.Count() - 2) + " " +
                            AppResources.Controls.ToLower();
                 }
                 else
                 {
                     // Calls the static object overload rather than the interface method, because a
                     // single argument matches it.
-                    return Convert(request.GetFirstRequest().SurveillanceType);
+                    return Convert(posUnitRow.GetFirstRequest().SurveillanceType);
                 }
             }
 

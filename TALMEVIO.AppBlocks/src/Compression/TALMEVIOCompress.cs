@@ -127,28 +127,28 @@ namespace TALMEVIO.AppBlocks.Compression
         private static byte[] RetrieveBytesFromStream(Stream stream, int blocksize)
         {
             var totalData = new byte[0];
-            var bytesReadPerCall = 0;
+            var totalBytesRead = 0;
 
             while (true)
             {
                 var oldData = (byte[])totalData.Clone();
-                totalData = new byte[bytesReadPerCall + blocksize];
+                totalData = new byte[totalBytesRead + blocksize];
                 oldData.CopyTo(totalData, 0);
 
                 var bytesActuallyRead = stream.Read(totalData,
-                                                     bytesReadPerCall,
+                                                     totalBytesRead,
                                                      blocksize);
                 if (bytesActuallyRead == 0)
                 {
                     break;
                 }
 
-                bytesReadPerCall += bytesActuallyRead;
+                totalBytesRead += bytesActuallyRead;
             }
 
             var buffer = (byte[])totalData.Clone();
-            totalData = new byte[bytesReadPerCall];
-            Array.Copy(buffer, totalData, bytesReadPerCall);
+            totalData = new byte[totalBytesRead];
+            Array.Copy(buffer, totalData, totalBytesRead);
             return totalData;
         }
 
