@@ -42,7 +42,7 @@ namespace SelfServiceMonitor.Converters
                 case UIParts.Marker: return MarkerStyle(posUnitStatus);
                 case UIParts.Label: return LabelStyle(posUnitStatus);
                 case UIParts.LabelLight: return LabelLightStyle(posUnitStatus);
-                case UIParts.StrikethroughText: return SetTextStriketrough(posUnitStatus);
+                case UIParts.StrikethroughText: return GetStrikethroughDecorations(posUnitStatus);
                 default: return null;
             }
         }
@@ -216,7 +216,7 @@ namespace SelfServiceMonitor.Converters
         /// Only SaleFinished, SaleCancelled and SaleInactive are struck through. Every other known
         /// status falls through to None, and an unknown status throws.
         /// </summary>
-        private TextDecorations SetTextStriketrough(PosUnitStatus status)
+        private TextDecorations GetStrikethroughDecorations(PosUnitStatus status)
         {
             switch (status)
             {

@@ -673,12 +673,10 @@ namespace SelfServiceMonitor.Models
         }
 
         /// <summary>
-        /// The caller passes "after" as the first argument and "before" as the second, so inside
-        /// this method isWatingForActionBeforeRequest holds the state after the change. The branch
-        /// comments read with that in mind: a unit now waiting for action moves from the active
-        /// group to the top of the action-required group.
+        /// A unit now waiting for action moves from the active group to the top of the
+        /// action-required group.
         /// </summary>
-        private void ChangePosUnitOrderInPriorityView(PosUnitRow posUnit, bool isWatingForActionBeforeRequest, bool isWatingForActionAfterRequest)
+        private void ChangePosUnitOrderInPriorityView(PosUnitRow posUnit, bool isWatingForActionAfterRequest, bool isWatingForActionBeforeRequest)
         {
             lock (_lockPosUnitsGroups)
             {
@@ -689,9 +687,9 @@ namespace SelfServiceMonitor.Models
 
                 // When the waiting state is unchanged, the unit is only moved to the top of its
                 // current group, which puts the most recently touched terminal first.
-                if (isWatingForActionAfterRequest == isWatingForActionBeforeRequest) // Nothing changes, only moves posUnit up
+                if (isWatingForActionBeforeRequest == isWatingForActionAfterRequest) // Nothing changes, only moves posUnit up
                 {
-                    if (isWatingForActionBeforeRequest)
+                    if (isWatingForActionAfterRequest)
                     {
                         requiredActionGroup.List.Remove(posUnit);
                         requiredActionGroup.List.Insert(0, posUnit);
@@ -702,12 +700,12 @@ namespace SelfServiceMonitor.Models
                         activeGroup.List.Insert(0, posUnit);
                     }
                 }
-                else if (isWatingForActionBeforeRequest) // Change from active to action required
+                else if (isWatingForActionAfterRequest) // Change from active to action required
                 {
                     activeGroup.List.Remove(posUnit);
                     requiredActionGroup.List.Insert(0, posUnit);
                 }
-                else if (!isWatingForActionBeforeRequest) // Change from action required to active
+                else if (!isWatingForActionAfterRequest) // Change from action required to active
                 {
                     requiredActionGroup.List.Remove(posUnit);
                     activeGroup.List.Insert(0, posUnit);

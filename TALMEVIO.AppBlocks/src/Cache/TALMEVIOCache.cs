@@ -13,21 +13,21 @@ namespace TALMEVIO.AppBlocks.Cache
     public class TALMEVIOCache<TDomain, TObject> : ILRSCache<TDomain, TObject> where TDomain : struct where TObject : class
     {
 
-        private object _door = new object();
+        private object _syncRoot = new object();
 
         /// <summary>
         /// A dictionary containing objects with string keys. Key: Domain -> Token
         /// </summary>
         private readonly Dictionary<TDomain, Dictionary<string, CacheObject<TObject>>> _internalList =
             new Dictionary<TDomain, Dictionary<string, CacheObject<TObject>>>();
-        private bool _lock;
+        private bool _deleteLocked;
 
         /// <summary>
         /// Temporarily lock deletion.
         /// </summary>
         public void LockDelete()
         {
-            _lock = true;
+            _deleteLocked = true;
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace TALMEVIO.AppBlocks.Cache
         /// </summary>
         public void UnlockDelete()
         {
-            _lock = false;
+            _deleteLocked = false;
             CleanCache();
         }
 
@@ -49,7 +49,7 @@ namespace TALMEVIO.AppBlocks.Cache
         {
             CleanCache();
             Dictionary<string, CacheObject<TObject>> dict = CreateDomain(domain);
-            lock (_door)
+            lock (_syncRoot)
             {
                 return dict.Where(x => x.Key.Equals(input)).Select(x => x.Value.TheObject).FirstOrDefault();
             }
@@ -77,7 +77,7 @@ namespace TALMEVIO.AppBlocks.Cache
         /// <param name="overwriteExisting"></param>
         public void AddToCache(TDomain domain, string input, TObject theObject, int secondsToExpire, bool overwriteExisting)
         {
-            lock (_door)
+            lock (_syncRoot)
             {
                 TObject cachedObject = GetFromCache(domain, input);
                 if (cachedObject != null && overwriteExisting)
@@ -101,7 +101,7 @@ namespace TALMEVIO.AppBlocks.Cache
         {
             CleanCache();
             Dictionary<string, CacheObject<TObject>> dict = CreateDomain(domain);
-            lock (_door)
+            lock (_syncRoot)
             {
                 return dict.Select(x => x.Key).ToList();
             }
@@ -115,7 +115,7 @@ namespace TALMEVIO.AppBlocks.Cache
         /// <param name="input">A unique token related to the object instance.</param>
         public void RemoveFromCache(TDomain domain, string input)
         {
-            lock (_door)
+            lock (_syncRoot)
             {
                 Dictionary<string, CacheObject<TObject>> domainRoot = GetDomain(domain);
                 if (domainRoot == null)
@@ -133,7 +133,7 @@ namespace TALMEVIO.AppBlocks.Cache
         /// <returns>A domain.</returns>
         private Dictionary<string, CacheObject<TObject>> CreateDomain(TDomain domain)
         {
-            lock (_door)
+            lock (_syncRoot)
             {
                 Dictionary<string, CacheObject<TObject>> list = GetDomain(domain);
                 if (list != null)
@@ -167,11 +167,11 @@ namespace TALMEVIO.AppBlocks.Cache
         /// </summary>
         private void CleanCache()
         {
-            if (_lock)
+            if (_deleteLocked)
             {
                 return;
             }
-            lock (_door)
+            lock (_syncRoot)
             {
                 //Iterate all the lists.
                 //Iterate each domain looking for expired objects.

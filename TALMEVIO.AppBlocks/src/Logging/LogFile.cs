@@ -145,7 +145,7 @@ namespace TALMEVIO.AppBlocks.Logging
                 _shipper.QueueNewShipment(_currentDayFilename);
         }
 
-        private string GetLogFilename(DateTime now, string filenameBase)
+        private string GetLogFilename(DateTime date, string filenameBase)
         {
             var dir = Path.GetDirectoryName(filenameBase);
             if (dir != "")
@@ -154,7 +154,7 @@ namespace TALMEVIO.AppBlocks.Logging
             // Year, month and day are zero-padded to 4, 2 and 2 digits: base "logs\app.txt" with
             // host "PC1" gives "logs\YYYY.MM.DD-PC1-app.txt". A base without a directory gets no
             // prefix.
-            var file = string.Format("{0}{1:D4}.{2:D2}.{3:D2}-{4}-{5}", dir, now.Year, now.Month, now.Day, _settings.Hostname, Path.GetFileName(filenameBase));
+            var file = string.Format("{0}{1:D4}.{2:D2}.{3:D2}-{4}-{5}", dir, date.Year, date.Month, date.Day, _settings.Hostname, Path.GetFileName(filenameBase));
             // This runs on every name lookup, including the check for yesterday's file, so asking
             // for a name can create its directory.
             if (dir != "" && !Directory.Exists(dir))
