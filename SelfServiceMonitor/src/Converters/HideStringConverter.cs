@@ -28,7 +28,7 @@ namespace SelfServiceMonitor.Converters
             // Clamped to 0, so N at or above the length leaves the text unchanged. A negative N
             // masks more than the length, and Remove then throws.
             var toBeReplaced = System.Math.Max(0, str.Length - visibleChars);
-            return ((string)value).Remove(0, toBeReplaced).Insert(0, string.Concat(Enumerable.Repeat("*", toBeReplaced)));
+            return str.Remove(0, toBeReplaced).Insert(0, string.Concat(Enumerable.Repeat("*", toBeReplaced)));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -10,11 +10,9 @@ namespace SelfServiceMonitor.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // Values that are not a PosUnitGroup count as 0, so the badge still shows a number.
-            var numberOfAwaitings = value is PosUnitGroup group
+            return value is PosUnitGroup group
                 ? group.List.Count(p => p.Status == PosUnitStatus.AwaitingControl)
                 : 0;
-
-            return numberOfAwaitings;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -32,9 +32,7 @@ namespace SelfServiceMonitor.Converters
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            PosUnitStatus posUnitStatus;
-            if (value is PosUnitStatus status) posUnitStatus = status;
-            else return null;
+            if (value is not PosUnitStatus posUnitStatus) return null;
 
             switch (Part)
             {

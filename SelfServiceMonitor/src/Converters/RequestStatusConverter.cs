@@ -68,8 +68,7 @@ namespace SelfServiceMonitor.Converters
         public static string Convert(object type)
         {
             string status;
-            var surType = type;
-            if (surType is SurveillanceType)
+            if (type is SurveillanceType)
             {
                 switch ((SurveillanceType) type)
                 {

@@ -122,7 +122,7 @@ namespace SelfServiceMonitor.Fakes
                 Model = null,
                 Price = article.NormalPrice,
                 ProductInformation = new string[] { article.ProductInformation },
-                ShortText = article.Text.Substring(0, Math.Min(article.Text.Length, 10) - 0),
+                ShortText = article.Text.Substring(0, Math.Min(article.Text.Length, 10)),
                 Size = article.SizeText,
                 Videos = null,
             };

@@ -110,8 +110,8 @@ namespace SelfServiceMonitor.Fakes
                 case VisualControlRequest cr:
                     message = SurveillanceRequest.CreateVisualControlRequest(header, newPosUnit, cartId, newSaleInformation, cr);
                     break;
-                case UnknownItemRequest br:
-                    message = SurveillanceRequest.CreateUnknownItemRequest(header, newPosUnit, cartId, newSaleInformation, br);
+                case UnknownItemRequest uir:
+                    message = SurveillanceRequest.CreateUnknownItemRequest(header, newPosUnit, cartId, newSaleInformation, uir);
                     break;
                 case EmptyPaperRequest epr:
                     message = SurveillanceRequest.CreateEmptyPaperRequest(header, newPosUnit, cartId, newSaleInformation, epr);
@@ -125,8 +125,8 @@ namespace SelfServiceMonitor.Fakes
                 case OfflineBankRequest obr:
                     message = SurveillanceRequest.CreateOfflineBankRequest(header, newPosUnit, cartId, newSaleInformation, obr);
                     break;
-                case AlarmItemRequest par:
-                    message = SurveillanceRequest.CreateAlarmItemRequest(header, newPosUnit, cartId, newSaleInformation, par);
+                case AlarmItemRequest air:
+                    message = SurveillanceRequest.CreateAlarmItemRequest(header, newPosUnit, cartId, newSaleInformation, air);
                     break;
                 case ItemNotForSaleRequest iofsr:
                     message = SurveillanceRequest.CreateItemNotForSaleRequest(header, newPosUnit, cartId, newSaleInformation, iofsr);
@@ -186,8 +186,8 @@ namespace SelfServiceMonitor.Fakes
                 case VisualControlResponse cr:
                     message = SurveillanceResponse.CreateVisualControlResponse(header, newPosUnit, cr);
                     break;
-                case UnknownItemResponse bir:
-                    message = SurveillanceResponse.CreateUnknownItemResponse(header, newPosUnit, bir);
+                case UnknownItemResponse uir:
+                    message = SurveillanceResponse.CreateUnknownItemResponse(header, newPosUnit, uir);
                     break;
                 case EmptyPaperResponse epr:
                     message = SurveillanceResponse.CreateEmptyPaperResponse(header, newPosUnit, epr);
@@ -195,8 +195,8 @@ namespace SelfServiceMonitor.Fakes
                 case OfflineBankResponse obr:
                     message = SurveillanceResponse.CreateOfflineBankResponse(header, newPosUnit, obr);
                     break;
-                case AlarmItemResponse par:
-                    message = SurveillanceResponse.CreateAlarmItemResponse(header, newPosUnit, par);
+                case AlarmItemResponse air:
+                    message = SurveillanceResponse.CreateAlarmItemResponse(header, newPosUnit, air);
                     break;
                 case ItemNotForSaleResponse iofsr:
                     message = SurveillanceResponse.CreateItemNotForSaleResponse(header, newPosUnit, iofsr);
@@ -204,8 +204,8 @@ namespace SelfServiceMonitor.Fakes
                 case SubstanceItemsResponse sir:
                     message = SurveillanceResponse.CreateSubstanceItemsResponse(header, newPosUnit, sir);
                     break;
-                case ReceivingAssistanceResponse cir:
-                    message = SurveillanceResponse.CreateReceivingAssistanceResponse(header, newPosUnit, cir);
+                case ReceivingAssistanceResponse rar:
+                    message = SurveillanceResponse.CreateReceivingAssistanceResponse(header, newPosUnit, rar);
                     break;
                 case SaleFinishedInfoResponse sfir:
                     message = SurveillanceResponse.CreateSaleFinishedInfoResponse(header, newPosUnit, sfir);

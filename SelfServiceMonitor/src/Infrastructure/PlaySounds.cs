@@ -55,8 +55,7 @@ namespace SelfServiceMonitor.Infrastructure
         private static Stream GetStreamFromFile(string filename)
         {
             var assembly = typeof(App).GetTypeInfo().Assembly;
-            var stream = assembly.GetManifestResourceStream(filename);
-            return stream;
+            return assembly.GetManifestResourceStream(filename);
         }
 
         public enum SoundType

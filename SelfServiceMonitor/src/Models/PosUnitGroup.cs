@@ -79,8 +79,7 @@ namespace SelfServiceMonitor.Models
         {
             // A closed group enumerates nothing, though List still holds the rows.
             if (!Open) return Enumerable.Empty<PosUnitRow>().GetEnumerator();
-            IEnumerator<PosUnitRow> enumerator = List.GetEnumerator();
-            return enumerator;
+            return List.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()

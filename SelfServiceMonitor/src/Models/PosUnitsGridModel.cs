@@ -566,9 +566,7 @@ namespace SelfServiceMonitor.Models
                             OnPropertyChanged(nameof(IsGroupHeaderShown));
                         }
 
-                        var posUnitGroupReturn = PosUnitsGroups[index];
-
-                        return posUnitGroupReturn;
+                        return PosUnitsGroups[index];
                     }
                 }
                 default:

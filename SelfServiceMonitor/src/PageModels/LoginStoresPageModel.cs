@@ -193,8 +193,7 @@ namespace SelfServiceMonitor.PageModels
 
       _subscriptions.Add(_appState.UserAccess.StateChanged.Subscribe(args =>
       {
-        var userAccess = args.State;
-        _userAccess = userAccess;
+        _userAccess = args.State;
         // A user with no stores and a user whose access lists none both leave the list empty. Only
         // a null list skips the update entirely.
         _stores = _userAccess.AccessibleStores?.ToList();

@@ -67,7 +67,7 @@ namespace SelfServiceMonitor.Pages
             var pageModel = this.BindingContext as SelfServiceMonitor.PageModels.SelfServiceMonitorPageModel;
 
             // With a bottom sheet open, or no page model, back keeps its default behaviour.
-            if (pageModel is null || ((IBottomSheetCoreMethods)pageModel.CoreMethods).BottomSheetNavigation.Stack.Any())
+            if (pageModel is null || pageModel.CoreMethods.BottomSheetNavigation.Stack.Any())
                 return base.OnBackButtonPressed();
 
             // A visible toast is dismissed first; only a second back press asks to log out.

@@ -9,8 +9,7 @@ namespace SelfServiceMonitor.Utils
         {
             // The midnight time is appended so a typed date alone parses to the start of that day.
             // The format follows the device culture.
-            var result = DateTime.TryParse(input + " 00:00:00", CultureInfo.CurrentCulture, DateTimeStyles.None, out var dd);
-            date = dd;
+            var result = DateTime.TryParse(input + " 00:00:00", CultureInfo.CurrentCulture, DateTimeStyles.None, out date);
 
             return result;
         }
@@ -20,8 +19,7 @@ namespace SelfServiceMonitor.Utils
             // Substring throws when the number is null or shorter than six characters, so callers
             // must check length first. The first six characters are read as yyMMdd, and the
             // century comes from the two-digit year rule.
-            var res =  DateTime.TryParseExact(socialNumber.Substring(0, 6), "yyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out var inputAsDate1);
-            inputAsDate = inputAsDate1;
+            var res =  DateTime.TryParseExact(socialNumber.Substring(0, 6), "yyMMdd", CultureInfo.CurrentCulture, DateTimeStyles.None, out inputAsDate);
             return res;
         }
     }

@@ -19,8 +19,7 @@ public class AuthorizationApiClient : IAuthorizationApiClient
 
     public async Task<UserAccess> GetUserAccess()
     {
-        var result = await _client.GetAsJsonAsync<ChainWeb.Shell.Contracts.Users.UserProfile>("UserProfiles");
-        var userProfile = result;
+        var userProfile = await _client.GetAsJsonAsync<ChainWeb.Shell.Contracts.Users.UserProfile>("UserProfiles");
 
         var allStores = await _client.GetAsJsonAsync<IEnumerable<Contracts.StoreApi.StoreInfo>>("StoreApi");
 

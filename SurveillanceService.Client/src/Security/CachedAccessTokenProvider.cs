@@ -66,7 +66,7 @@ public class CachedAccessTokenProvider
         var token = new JwtSecurityToken(accessToken);
 
         // ValidTo is always UTC so we don't have to convert or anything
-        var expiresAt = new DateTimeOffset(token.ValidTo.AddMinutes(-5));
+        var expiresAt = new DateTimeOffset(token.ValidTo.AddMinutes(-SignalRToken.ExpirationThresholdInMinutes));
         return (accessToken, expiresAt);
     }
 }

@@ -12,7 +12,6 @@ namespace SelfServiceMonitor.Infrastructure.FreshMvvmExtensions
         /// </summary>
         public static async Task<string> DisplayCameraScan(this IPageModelCoreMethods coreMethods, string headerText = null, string infoText = null, string closeText = null)
         {
-            TaskCompletionSource<bool> tcs = new TaskCompletionSource<bool>();
             TaskCompletionSource<string> result = new TaskCompletionSource<string>();
 
             await coreMethods.PushPageModel<CameraScanPageModel>(pageModel =>
@@ -25,7 +24,6 @@ namespace SelfServiceMonitor.Infrastructure.FreshMvvmExtensions
                     pageModel.CloseText = closeText;
                 pageModel.Result = result;
             }, true, true);
-            tcs.SetResult(true);
 
             return await result.Task;
         }

@@ -43,8 +43,7 @@ namespace SurveillanceService.Contract.Surveillance
         /// </summary>
         public T DetailsAs<T>() where T : SurveillanceResponseDetails
         {
-            var json = JsonSerializer.Serialize(Details);
-            return json.ToClass<T>();
+            return JsonSerializer.Serialize(Details).ToClass<T>();
         }
 
         /// <summary>
