@@ -1,6 +1,5 @@
 using Mobile.Xamarin.Interfaces;
 using System.Collections.Generic;
-using System.Threading;
 
 namespace SelfServiceMonitor.Infrastructure.LoadingIndicatorService
 {
@@ -12,20 +11,17 @@ namespace SelfServiceMonitor.Infrastructure.LoadingIndicatorService
     {
         private readonly IIsBusy _customLoader;
 
-        private static int _loadersCount;
         private static readonly object _syncObj;
         private static readonly Dictionary<IIsBusy, int> _targetCounts = new Dictionary<IIsBusy, int>();
         static CustomLoadingIndicator()
         {
             _syncObj = new object();
-            _loadersCount = 0;
         }
 
         public CustomLoadingIndicator(ILoadingIndicatorService loadingIndicatorService, IIsBusy customLoader) : base(loadingIndicatorService)
         {
             _customLoader = customLoader;
 
-            Interlocked.Increment(ref _loadersCount);
             lock (_syncObj)
             {
                 int targetCount;
@@ -41,7 +37,6 @@ namespace SelfServiceMonitor.Infrastructure.LoadingIndicatorService
             {
                 // The count is kept per target, so the loader disposed last for a target
                 // clears IsBusy on that target.
-                Interlocked.Decrement(ref _loadersCount);
                 int targetCount;
                 _targetCounts.TryGetValue(_customLoader, out targetCount);
                 bool lastLoaderDisposed = targetCount == 1;

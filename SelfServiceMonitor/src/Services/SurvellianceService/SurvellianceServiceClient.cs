@@ -607,7 +607,7 @@ namespace SelfServiceMonitor.Services.SurvellianceService
                 {
                     try
                     {
-                        await _hubClient.JoinGroupAsync(SurveillanceSignalRHub.GetStoreSubscriptionGroupName(_storeNo));
+                        // The store group is still recorded on the client, so starting it rejoins the group.
                         await _hubClient.StartAsync();
                         _appState.IsOffline.Set(false);
                     }
