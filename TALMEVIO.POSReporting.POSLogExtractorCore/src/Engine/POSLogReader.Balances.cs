@@ -164,8 +164,8 @@ namespace TALMEVIO.POSReporting.POSLogExtractorCore.Engine
                         // Both sums call First() on each unit's Amount_Balance list. A Value unit
                         // without BalanceAmounts or without an Amount_Balance entry throws here,
                         // even though the cash branch above tolerates such units.
-                        decimal outAmount = inElements.Sum(e1 => ToDecimal(e1.Element(Ns + "BalanceAmounts").Elements(Ns + "Amount_Balance").First().Element(Ns + "OriginalFaceAmount").Value.TrimDecimals()));
-                        decimal inAmount = outElements.Sum(e1 => ToDecimal(e1.Element(Ns + "BalanceAmounts").Elements(Ns + "Amount_Balance").First().Element(Ns + "OriginalFaceAmount").Value.TrimDecimals()));
+                        decimal outAmount = outElements.Sum(e1 => ToDecimal(e1.Element(Ns + "BalanceAmounts").Elements(Ns + "Amount_Balance").First().Element(Ns + "OriginalFaceAmount").Value.TrimDecimals()));
+                        decimal inAmount = inElements.Sum(e1 => ToDecimal(e1.Element(Ns + "BalanceAmounts").Elements(Ns + "Amount_Balance").First().Element(Ns + "OriginalFaceAmount").Value.TrimDecimals()));
 
                         // With no Value units, both sums are 0, so the In sub-record carries the
                         // whole tender amount and Out stays 0. For example, a gift card total of

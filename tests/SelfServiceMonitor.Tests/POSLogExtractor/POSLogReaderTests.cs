@@ -58,6 +58,24 @@ namespace SelfServiceMonitor.Tests.POSLogExtractor
         }
 
         [Fact]
+        public void GiftCardBalance_SplitsValueUnitsIntoOutAndIn()
+        {
+            static string Unit(string type, string typeValue, string amount) => $"<BalanceTenderUnits Type=\"{type}\" TypeValue=\"{typeValue}\"><BalanceAmounts><Amount_Balance>"
+                + $"<OriginalFaceAmount>{amount}</OriginalFaceAmount><CurrencyCode>NOK</CurrencyCode></Amount_Balance></BalanceAmounts></BalanceTenderUnits>";
+            var posLog = XDocument.Parse(Sample());
+            posLog.Root.Elements().Single().Add(XElement.Parse("<BalanceTransaction xmlns=\"http://www.bramevan.no/TALMEVIO/POSLog\" Type=\"Device\" RetailStoreID=\"12\" WorkStationID=\"3\" OperatorID=\"1001\">"
+                + "<BalanceTenders><BalanceTender TenderType=\"GiftCard\">" + Unit("Total", "", "60.00") + Unit("Value", "3", "100.00") + Unit("Value", "1", "40.00")
+                + "</BalanceTender></BalanceTenders></BalanceTransaction>"));
+            var reader = Read(posLog.ToString());
+
+            reader.ReadPOSLogBalance();
+
+            // The unit of type value 3 is what came in; the others are what went out.
+            var giftCard = Assert.Single(reader.BalanceData);
+            Assert.Equal(new[] { ("Out", 40.00m), ("In", 100.00m) }, giftCard.SubInfos.Select(s => (s.TypeValue, s.Amount)));
+        }
+
+        [Fact]
         public void TextThatIsNotXml_Throws()
         {
             Assert.Throws<XmlException>(() => Read("POSLOG 12-3-450"));
