@@ -265,9 +265,8 @@ namespace SelfServiceMonitor.Models
         
         private void InitializePosUnits()
         {
-            // The layout is rebuilt only when the entry count differs. A configuration with the
-            // same count but different placements keeps the old layout.
-            if (StaticLayout?.Count != _appState.Configuration?.Get().PosUnitsLayout?.Count) {
+            // The layout is rebuilt when the configuration holds other placements than the ones shown.
+            if (StaticLayout?.Count != _appState.Configuration?.Get().PosUnitsLayout?.Count || StaticLayout?.Any(p => _appState.Configuration.Get().PosUnitsLayout.GetValueOrDefault(p.Key) != p.Value) == true) {
                 StaticLayout = new ReadOnlyDictionary<int, PosUnitPlacement>(_appState.Configuration.Get().PosUnitsLayout);
             }
 
@@ -866,9 +865,18 @@ namespace SelfServiceMonitor.Models
             
             foreach (var posNumberToRemove in posNumbersToRemove)
             {
-                // Removal only touches the dictionary. Rows still in group lists stay visible
-                // until the next sort or initialize rebuilds the groups.
-                _allPosUnits.Remove(posNumberToRemove, out _);
+                // The row leaves its group list too, so a later message adds it only once.
+                _allPosUnits.Remove(posNumberToRemove, out var removedPosUnit);
+                lock (_lockPosUnitsGroups)
+                {
+                    foreach (var group in PosUnitsGroups)
+                    {
+                        if (group.List.Remove(removedPosUnit))
+                        {
+                            group.InvokeCollectionChanged();
+                        }
+                    }
+                }
             }
         }
 

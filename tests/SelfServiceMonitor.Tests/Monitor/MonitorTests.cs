@@ -21,6 +21,7 @@ using SelfServiceMonitor.Infrastructure.SecureStorageService;
 using SelfServiceMonitor.Models.Authentication;
 using SelfServiceMonitor.PageModels;
 using SelfServiceMonitor.Services.SurvellianceService;
+using SelfServiceMonitorBackend.Contracts.ConfigurationApi;
 using SurveillanceService.Client;
 using SurveillanceService.Contract.Surveillance;
 using SelfServiceMonitorBackend.Contracts.StoreApi;
@@ -192,6 +193,35 @@ namespace SelfServiceMonitor.Tests.Monitor
 
             Assert.DoesNotContain("SCO 1", _phone.Execute("tap Entrance (2)"));
             Assert.Contains("SCO 1", _phone.Execute("tap Entrance (2)"));
+        }
+
+        [Fact]
+        public void Grid_follows_a_changed_layout_and_shows_an_expired_lane_once()
+        {
+            SignedIn();
+            var page = (SelfServiceMonitorPageModel)((NavigationPage)((FlyoutPage)Application.Current.MainPage).Detail).CurrentPage.BindingContext;
+            var configuration = FreshIOC.Container.Resolve<IAppState>().Configuration;
+
+            // The same number of lanes, placed in the other group: a refresh shows the new places.
+            configuration.Set(new Configuration { PosUnitsLayout = configuration.Get().PosUnitsLayout.ToDictionary(p => p.Key,
+                p => new PosUnitPlacement { Group = p.Key < 3 ? "Exit" : "Entrance", Row = p.Value.Row, Column = p.Value.Column }) });
+            page.RefreshList.Execute(null);
+            Until("# Entrance (2)\n- #3 SCO 3");
+
+            // Without a layout, a lane idle for over five minutes is taken out; when it reports
+            // again it shows once.
+            configuration.Set(new Configuration { PosUnitsLayout = new Dictionary<int, PosUnitPlacement>() });
+            page.RefreshList.Execute(null);
+            Lane("request 42 1 AssistanceRequired");
+            Lane("request 42 2 AssistanceRequired");
+            Until("SCO 2");
+            typeof(Models.PosUnitRow).GetProperty(nameof(Models.PosUnitRow.DateReceivedLastMessage))
+                .SetValue(page.PosUnitsGrid.GetPosUnitRow(1), DateTimeOffset.UtcNow.AddMinutes(-6));
+            Lane("request 42 2 AlarmItem");
+            Until("2 controls");
+            Lane("request 42 1 AlarmItem");
+            var screen = Until("Alarm item");
+            Assert.Single(screen.Split('\n'), l => l.Contains("SCO 1 |"));
         }
 
         [Fact]
