@@ -266,7 +266,8 @@ namespace SelfServiceMonitor.Models
         private void InitializePosUnits()
         {
             // The layout is rebuilt when the configuration holds other placements than the ones shown.
-            if (StaticLayout?.Count != _appState.Configuration?.Get().PosUnitsLayout?.Count || StaticLayout?.Any(p => _appState.Configuration.Get().PosUnitsLayout.GetValueOrDefault(p.Key) != p.Value) == true) {
+            if (StaticLayout?.Count != _appState.Configuration?.Get().PosUnitsLayout?.Count
+                || StaticLayout?.Any(p => _appState.Configuration.Get().PosUnitsLayout.GetValueOrDefault(p.Key) != p.Value) == true) {
                 StaticLayout = new ReadOnlyDictionary<int, PosUnitPlacement>(_appState.Configuration.Get().PosUnitsLayout);
             }
 
